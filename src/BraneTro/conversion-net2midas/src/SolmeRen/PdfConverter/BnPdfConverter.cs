@@ -1,0 +1,102 @@
+using Aspose.CAD;
+using Aspose.CAD.ImageOptions;
+using Aspose.Pdf;
+using Aspose.Words.Saving;
+using SolmeRen.Core.Entity;
+
+using System;
+using System.IO;
+using Image = Aspose.CAD.Image;
+
+namespace SolmeRen.Core.Tools
+{
+    internal sealed class BnPdfConverter : SolmeRen
+    {
+        public int IntResult;
+        public Document PdfoutFile;
+        protected override void ConvertFromWord(Aspose.Words.Document wordFile, ConvertOption option)
+        {
+            base.ConvertFromWord(wordFile, option);
+
+            if (wordFile == null)
+                return;
+
+            try
+            {
+                var totalPageCount = wordFile.PageCount;
+                if (totalPageCount == 0)
+                    return;
+
+                var saveOptions =
+                    new Aspose.Words.Saving.PdfSaveOptions
+                    {
+                        SaveFormat = Aspose.Words.SaveFormat.Pdf,
+                        Compliance = PdfCompliance.Pdf15,
+                        CreateNoteHyperlinks = true,
+                        JpegQuality = 100,
+                        ExportDocumentStructure = true,
+                        FontEmbeddingMode = PdfFontEmbeddingMode.EmbedAll,
+                        ImageCompression = PdfImageCompression.Jpeg,
+                        TextCompression = PdfTextCompression.None
+                    };
+                var memoryStream = new MemoryStream();
+                wordFile.Save(memoryStream, saveOptions);
+                PdfoutFile = new Document(memoryStream);
+
+                memoryStream.Flush();
+
+                var removePageNumber =
+                    SolmeRen.GetUnSelectedPageNumbers(option.PageRange, totalPageCount);
+
+                if (removePageNumber.Count > 0)
+                    PdfoutFile.Pages.Delete(removePageNumber.ToArray());
+
+                if (string.IsNullOrEmpty(option.OutPath))
+                    return;
+
+                PdfoutFile.Save(option.OutPath);
+            }
+            catch (Exception ex)
+            {
+                _bnLogger.Err(ex.ToString());
+            }
+        }
+
+        protected override void ConvertFromDwg(ConvertOption option)
+        {
+            try
+            {
+                using (var image = Image.Load(option.InputFile))
+                {
+                    var rasterizationOptions = new CadRasterizationOptions()
+                    {
+                        PageWidth = 1600,
+                        PageHeight = 1600,
+                        BackgroundColor = Aspose.CAD.Color.White
+                    };
+
+                    var pdfOptions = new PdfOptions
+                    {
+                        VectorRasterizationOptions = rasterizationOptions
+                    };
+
+                    image.Save(option.OutPath, pdfOptions);
+                }
+            }
+            catch (Exception ex)
+            {
+                _bnLogger.Err(ex.ToString());
+            }
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+
+            if (PdfoutFile == null)
+                return;
+
+            PdfoutFile.Dispose();
+        }
+    }
+}

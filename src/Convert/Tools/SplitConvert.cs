@@ -1,0 +1,42 @@
+using System;
+using Aspose.Pdf;
+
+namespace SolmeRen.Core.Tools
+{
+    internal class SplitConvert : SolmeRen
+    {
+        public override void Convert(Entity.ConvertOption o)
+        {
+            try
+            {
+                OnProcessUpdatedEvent(20);
+                var document = new Document();
+                var tmp = new Document(o.InputFile, o.FilePwd);
+                var selectedPageNumbers = GetSelectedPageNumbers(o.PageRange, tmp.Pages.Count);
+                var init = (double) 20;
+                var step = (100 - init - 10)/(tmp.Pages.Count*1.0);
+
+                selectedPageNumbers.ForEach(x =>
+                {
+                    document.Pages.Add(tmp.Pages[x]);
+                    init += step;
+                    OnProcessUpdatedEvent((int) init);
+                });
+
+                if (document.Pages.Count > 0)
+                {
+                    document.Save(o.OutPath);
+                    document.FreeMemory();
+                    document.Dispose();
+                }
+
+                OnProcessUpdatedEvent(100);
+            }
+            catch (Exception e)
+            {
+                OnProcessUpdatedEvent(-1);
+                _bnLogger.Err(e.ToString());
+            }
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace SolmeRen.Core.Tools
+{
+    internal sealed class BnExcelConverter : BnByPdf
+    {
+        protected sealed override void ConvertFromPpt(Aspose.Slides.Presentation pptFile, Entity.ConvertOption option)
+        {
+            base.ConvertFromPpt(pptFile, option);
+            this.ConvertByPdf(option);
+        }
+
+        protected sealed override void ConvertFromWord(Aspose.Words.Document wordFile, Entity.ConvertOption option)
+        {
+            base.ConvertFromWord(wordFile, option);
+            this.ConvertByPdf(option);
+        }
+
+        protected sealed override void ConvertFromPdf(Aspose.Pdf.Document pdfFile, Entity.ConvertOption option)
+        {
+            base.ConvertFromPdf(pdfFile, option);
+
+            Aspose.Pdf.ExcelSaveOptions excelSaveOption = new Aspose.Pdf.ExcelSaveOptions()
+            {
+                UniformWorksheets = true,
+                MinimizeTheNumberOfWorksheets = false
+            };
+            List<int> pageNumbers = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
+            int pageLimit = 50;
+            int num = (int)Math.Ceiling((double)pageNumbers.Count / (double)pageLimit);
+            if (num == 0)
+            {
+                num = 1;
+            }
+            string str = string.Format("temp{0:N}_", Guid.NewGuid());
+            if (!Directory.Exists(this.TempFolder))
+            {
+                Directory.CreateDirectory(this.TempFolder);
+            }
+            double stepPercentage = GetStepPercentage(num, 0.5);
+            for (int i = 1; i <= num; i++)
+            {
+                Aspose.Cells.Workbook excelFile = new Aspose.Cells.Workbook();
+                excelFile.Worksheets.Clear();
+
+                FileStream stream = new FileStream(Path.Combine(this.TempFolder, string.Format("{0}{1}.xls", str, i)), FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                int index = (i - 1) * pageLimit;
+                int num5 = (i * pageLimit) > pageNumbers.Count ? pageNumbers.Count : (i * pageLimit);
+                if (num5 == 0)
+                {
+                    num5 = 1;
+                }
+                for (int j = index; j < num5; j++)
+                {
+                    Aspose.Pdf.Document pdfDoc = new Aspose.Pdf.Document();
+                    MemoryStream hdtmMstream = new MemoryStream();
+                    try
+                    {
+                        Aspose.Pdf.Page page = pdfFile.Pages[pageNumbers[j]];
+                        pdfDoc.Pages.Add(page);
+                        pdfDoc.Save(hdtmMstream, excelSaveOption);
+                        Aspose.Cells.Workbook hdtmExcelFile = new Aspose.Cells.Workbook(hdtmMstream);
+                        excelFile.Worksheets.Add(pageNumbers[j].ToString());
+                        excelFile.Worksheets[j - index].Copy(hdtmExcelFile.Worksheets[0]);
+                        hdtmExcelFile.Dispose();
+                        page.FreeMemory();
+                        page.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                        if (excelFile.Worksheets.Count < j - index + 1)
+                        {
+                            excelFile.Worksheets.Add(pageNumbers[j].ToString());
+                        }
+                    }
+                    finally
+                    {
+                        pdfDoc.FreeMemory();
+                        pdfDoc.Dispose();
+                    }
+                    hdtmMstream.Close();
+                    hdtmMstream.Dispose();
+                }
+                excelFile.Save(stream, Aspose.Cells.SaveFormat.Auto);
+                stream.Close();
+                stream.Dispose();
+                this.AddStep(stepPercentage);
+            }
+
+            Aspose.Cells.Workbook resultFile = new Aspose.Cells.Workbook();
+            resultFile.Worksheets.Clear();
+            double mergePercentage = GetStepPercentage(num, 0.9);
+            for (int i = 1; i <= num; i++)
+            {
+                string path = Path.Combine(this.TempFolder, string.Format("{0}{1}.xls", str, i));
+                FileStream partStream = new FileStream(path, FileMode.Open, FileAccess.Read);
+                Aspose.Cells.Workbook workbook = new Aspose.Cells.Workbook(partStream);
+                for (int n = 0; n < workbook.Worksheets.Count; n++)
+                {
+                    string sheetName = workbook.Worksheets[n].Name;
+                    resultFile.Worksheets.Add(sheetName);
+                    resultFile.Worksheets[sheetName].Copy(workbook.Worksheets[n]);
+                }
+                partStream.Close();
+                partStream.Dispose();
+                workbook.Dispose();
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+                this.AddStep(mergePercentage);
+            }
+
+            resultFile.Save(option.OutPath);
+        }
+    }
+}

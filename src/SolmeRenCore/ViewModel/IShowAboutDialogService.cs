@@ -1,0 +1,7 @@
+namespace SolmeRen.ViewModel
+{
+    public interface IShowAboutDialogService
+    {
+        void Show();
+    }
+}

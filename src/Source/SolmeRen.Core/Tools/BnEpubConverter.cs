@@ -1,0 +1,27 @@
+using System.IO;
+
+namespace SolmeRen.Core.Tools
+{
+    sealed class BnEpubConverter : BnWordConverter
+    {
+        protected override void ConvertFromWord(Aspose.Words.Document wordFile, Entity.ConvertOption option)
+        {
+            wordFile.Save(option.OutPath, Aspose.Words.SaveFormat.Epub);
+        }
+        protected override void ConvertFromPdf(Aspose.Pdf.Document pdfFile, Entity.ConvertOption option)
+        {
+            string wordPath =Path.Combine( TempFolder, string.Format("{0}.docx", System.Guid.NewGuid()));            
+
+            Entity.ConvertOption ewOption = new Entity.ConvertOption
+            {
+                 InputFile= wordPath
+               
+            };
+            ewOption.OutPath = option.OutPath;
+            option.OutPath = wordPath;
+            base.ConvertFromPdf(pdfFile, option);
+            Aspose.Words.Document wordFile = new Aspose.Words.Document(wordPath);
+            ConvertFromWord(wordFile, ewOption);
+        }
+    }
+}
