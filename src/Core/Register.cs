@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.NetworkInformation;
-using SolmeRen.Core.DevExpress;
 using Newtonsoft.Json;
 
 namespace SolmeRen.Core

@@ -12,7 +12,7 @@ namespace SolmeRen.Core
 {
     internal sealed class BnPdfUtils : ProcessUpdater
     {
-        private readonly BnLogger _bnLogger;
+        private readonly BnLogger _bnLogger = new BnLogger();
 
         /// <summary>Merge(s) PDF files</summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.IO.Pipes;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting;
@@ -47,6 +49,25 @@ namespace SolmeRen.Core.BCL.Word
             public int dwProcessId;
             public int dwThreadId;
         }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public IPC(PDF2Word pdf2word, int launchTimeout, PDF2WordLoaderSettings settings)
+        {
+            this.pdf2word = pdf2word;
+            sendBuff = new List<byte>();
+            if (settings == null || settings.AutoStartLoader)
+            {
+                var pipeName = string.Format("PDF2Word_{0:N}", Guid.NewGuid());
+                var loader = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDF2WordLoader.exe"), pipeName)
+                {
+                    UseShellExecute = false,
+                    CreateNoWindow = true
+                };
+                Process.Start(loader);
+                sandboxPipe = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut);
+                sandboxPipe.Connect(launchTimeout);
+            }
+        }
+
         [DllImport("advapi32.dll", SetLastError = true)]
         public static extern bool LogonUserEx(
           string lpszUsername,

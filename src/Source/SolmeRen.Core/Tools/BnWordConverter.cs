@@ -5,6 +5,7 @@ using Aspose.Pdf;
 
 namespace SolmeRen.Core.Tools
 {
+    using BCL = global::SolmeRen.BCL;
     class BnWordConverter:BnByPdf
     {
 

@@ -8,7 +8,7 @@ namespace SolmeRen.Core.Tools
     {
         protected string TempFolder = Environment.GetEnvironmentVariable("TEMP");
         protected AsposeFile InputAsposeFile;
-        protected BnLogger _bnLogger;
+        protected BnLogger _bnLogger = new BnLogger();
 
         public virtual void Convert(ConvertOption option)
         {
