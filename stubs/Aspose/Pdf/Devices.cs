@@ -39,7 +39,7 @@ namespace Aspose.Pdf.Devices
                 {
                     foreach (var pdfImage in content.GetImages())
                     {
-                        var box = pdfImage.Bounds;
+                        var box = pdfImage.BoundingBox;
                         try
                         {
                             using (var stream = new MemoryStream())

@@ -690,6 +690,7 @@ namespace SolmeRen.ViewModel
 
                     if (dirName != null)
                         f1.OutPut = Path.Combine(dirName, targetFname);
+                    Directory.CreateDirectory(Path.GetDirectoryName(f1.OutPut));
 
                     option.InputFile = f1.FileName;
                     option.OutPath = f1.OutPut;

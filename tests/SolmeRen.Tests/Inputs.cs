@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using SolmeRen.ViewModel;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Fonts.Standard14Fonts;
+using UglyToad.PdfPig.Writer;
+using Xunit;
+
+namespace SolmeRen.Tests
+{
+    /// <summary>Inputs the tests make, and the program's jobs run as the window runs them.</summary>
+    internal static class Inputs
+    {
+        /// <summary>A PDF with a page per text, each line of a text a line of its page.</summary>
+        public static string Pdf(string dir, string name, params string[] pages)
+        {
+            var builder = new PdfDocumentBuilder();
+            var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+            foreach (var text in pages)
+            {
+                var page = builder.AddPage(PageSize.A4);
+                var y = 760;
+                foreach (var line in text.Split('\n'))
+                {
+                    page.AddText(line, 12, new PdfPoint(72, y), font);
+                    y -= 20;
+                }
+            }
+            var path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, builder.Build());
+            return path;
+        }
+
+        /// <summary>A PDF with the same PNG drawn on each of its pages.</summary>
+        public static string PdfWithImage(string dir, string name, int pages)
+        {
+            var png = Picture(64, 48, ImageFormat.Png);
+            var builder = new PdfDocumentBuilder();
+            for (var i = 0; i < pages; i++)
+                builder.AddPage(PageSize.A4).AddPng(png, new PdfRectangle(72, 500, 328, 692));
+            var path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, builder.Build());
+            return path;
+        }
+
+        public static byte[] Picture(int width, int height, ImageFormat format)
+        {
+            using (var bitmap = new Bitmap(width, height))
+            using (var stream = new MemoryStream())
+            {
+                for (var x = 0; x < width; x++)
+                    for (var y = 0; y < height; y++)
+                        bitmap.SetPixel(x, y, Color.FromArgb(x * 4 % 256, y * 4 % 256, 128));
+                bitmap.Save(stream, format);
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>Each page's text, as PdfPig reads it.</summary>
+        public static string[] PdfText(string path)
+        {
+            using (var pdf = PdfDocument.Open(path))
+                return pdf.GetPages().Select(p => string.Join(" ", p.GetWords().Select(w => w.Text))).ToArray();
+        }
+
+        /// <summary>Adds the files to the function, as the dialogs do, gives each the page range (or password),
+        /// starts, and waits until every file has ended.</summary>
+        public static MainViewModel Run(string key, IEnumerable<string> files, string pageRange = null, MainViewModel vm = null)
+        {
+            vm = vm ?? MainViewModel.Create();
+            vm.SelectedFunction = vm.AllConvertFuns.SelectMany(x => x.SubFuncs).First(x => x.Key == key);
+            vm.AddFiles(files.ToList());
+            vm.CurrentFiles.ForEach(x => x.PageRange = pageRange);
+            vm.Start();
+            Assert.True(SpinWait.SpinUntil(() => vm.CurrentFiles.All(x => x.Status == 100 || x.Status == -1), 120000));
+            return vm;
+        }
+    }
+}

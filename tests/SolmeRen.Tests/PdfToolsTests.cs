@@ -1,0 +1,116 @@
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using DevExpress.Mvvm;
+using PdfSharp.Pdf.IO;
+using Xunit;
+
+namespace SolmeRen.Tests
+{
+    public class PdfToolsTests
+    {
+        [Fact]
+        public void SplitKeepsTheChosenPages()
+        {
+            var dir = TestFolder.Create();
+            var input = Inputs.Pdf(dir, "book.pdf", "page one", "page two", "page three");
+            var vm = Inputs.Run("3-01", new[] { input }, "2-3");
+            Assert.Equal(100, vm.CurrentFiles[0].Status);
+            Assert.Equal(new[] { "page two", "page three" }, Inputs.PdfText(Path.Combine(dir, "book_Split.pdf")));
+        }
+
+        [Fact]
+        public void RemovePasswordOpensWithoutOneAndAWrongPasswordFails()
+        {
+            var dir = TestFolder.Create();
+            var input = Inputs.Pdf(dir, "locked.pdf", "secret page");
+            using (var pdf = PdfReader.Open(input, PdfDocumentOpenMode.Modify))
+            {
+                pdf.SecuritySettings.UserPassword = "pw";
+                pdf.Save(input);
+            }
+
+            var vm = Inputs.Run("3-02", new[] { input }, "wrong");
+            Assert.Equal(-1, vm.CurrentFiles[0].Status);
+
+            vm = Inputs.Run("3-02", new[] { input }, "pw");
+            Assert.Equal(100, vm.CurrentFiles[0].Status);
+            Assert.Equal(new[] { "secret page" }, Inputs.PdfText(Path.Combine(dir, "locked_Decryped.pdf")));
+        }
+
+        [Fact]
+        public void CompressMergesTheRepeatedImage()
+        {
+            var dir = TestFolder.Create();
+            var input = Inputs.PdfWithImage(dir, "photos.pdf", 3);
+            Inputs.Run("3-03", new[] { input });
+            var output = new FileInfo(Path.Combine(dir, "photos_Compressed.pdf"));
+            Assert.True(output.Length < new FileInfo(input).Length);
+            Assert.Equal(3, Inputs.PdfText(output.FullName).Length);
+        }
+
+        [Fact]
+        public void CombineIntoAChosenFolderKeepsAllPagesInOrder()
+        {
+            var dir = TestFolder.Create();
+            var first = Inputs.Pdf(dir, "a.pdf", "a one", "a two");
+            var second = Inputs.Pdf(dir, "b.pdf", "b one");
+            var output = Path.Combine(dir, "out");
+            ServiceContainer.Default.RegisterService(new FolderDialogDouble { ResultPath = output });
+            var vm = ViewModel.MainViewModel.Create();
+            vm.SelectedOutputType = 1;
+            vm.PickOutputFolder();
+
+            Inputs.Run("3-04", new[] { first, second }, null, vm);
+            Assert.Equal(new[] { "a one", "a two", "b one" }, Inputs.PdfText(Path.Combine(output, "a_b_Combined.pdf")));
+        }
+
+        [Fact]
+        public void ExtractImagesWritesThemAsFiles()
+        {
+            var dir = TestFolder.Create();
+            var input = Inputs.PdfWithImage(dir, "photos.pdf", 2);
+            Inputs.Run("3-05", new[] { input });
+            var images = Directory.GetFiles(Path.Combine(dir, "photos")).Select(Path.GetFileName).OrderBy(x => x);
+            Assert.Equal(new[] { "1_1.jpg", "2_1.jpg" }, images);
+        }
+
+        [Fact]
+        public void PdfToTextWritesEachPagesLines()
+        {
+            var dir = TestFolder.Create();
+            var input = Inputs.Pdf(dir, "notes.pdf", "first line\nsecond line", "last page");
+            Inputs.Run("1-05", new[] { input });
+            var text = File.ReadAllLines(Path.Combine(dir, "notes.txt")).Where(x => x.Length > 0);
+            Assert.Equal(new[] { "first line", "second line", "last page" }, text);
+        }
+
+        [Fact]
+        public void PdfToPngWritesAPicturePerPage()
+        {
+            var dir = TestFolder.Create();
+            var input = Inputs.Pdf(dir, "slides.pdf", "one", "two");
+            Inputs.Run("1-06", new[] { input });
+            var pictures = Directory.GetFiles(dir, "*.png", SearchOption.AllDirectories);
+            Assert.Equal(2, pictures.Length);
+            using (var picture = System.Drawing.Image.FromFile(pictures[0]))
+                Assert.Equal(2480, picture.Width);
+        }
+
+        [Fact]
+        public void ImagesMakeOnePdfWithAPageOfEachImagesSize()
+        {
+            var dir = TestFolder.Create();
+            var png = Path.Combine(dir, "a.png");
+            var gif = Path.Combine(dir, "b.gif");
+            File.WriteAllBytes(png, Inputs.Picture(40, 30, ImageFormat.Png));
+            File.WriteAllBytes(gif, Inputs.Picture(20, 50, ImageFormat.Gif));
+            Inputs.Run("2-04", new[] { png, gif });
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(Path.Combine(dir, "a_b.pdf")))
+            {
+                Assert.Equal(new[] { "40x30", "20x50" }, pdf.GetPages().Select(p => p.Width + "x" + p.Height));
+                Assert.All(pdf.GetPages(), p => Assert.Single(p.GetImages()));
+            }
+        }
+    }
+}
