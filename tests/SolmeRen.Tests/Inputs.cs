@@ -5,6 +5,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using SolmeRen.ViewModel;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
@@ -12,6 +14,7 @@ using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using UglyToad.PdfPig.Writer;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace SolmeRen.Tests
 {
@@ -36,6 +39,20 @@ namespace SolmeRen.Tests
             var path = Path.Combine(dir, name);
             File.WriteAllBytes(path, builder.Build());
             return path;
+        }
+
+        public static string Docx(string dir, string name, IEnumerable<string> paragraphs)
+        {
+            var path = Path.Combine(dir, name);
+            using (var docx = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
+                docx.AddMainDocumentPart().Document = new W.Document(new W.Body(paragraphs.Select(x => new W.Paragraph(new W.Run(new W.Text(x))))));
+            return path;
+        }
+
+        public static string[] DocxParagraphs(string path)
+        {
+            using (var docx = WordprocessingDocument.Open(path, false))
+                return docx.MainDocumentPart.Document.Body.Descendants<W.Paragraph>().Select(x => x.InnerText).ToArray();
         }
 
         /// <summary>A PDF with the same PNG drawn on each of its pages.</summary>

@@ -1,5 +1,7 @@
-// Stand-in for Aspose.CAD. A CAD system is not rebuilt; see README.md.
+// Stand-in for Aspose.CAD. A CAD system is not rebuilt and no served package reads DWG: this plain stand-in
+// opens the file and saves a one-page PDF of the rasterization's page size, with nothing drawn. See README.md.
 using System;
+using System.IO;
 
 namespace Aspose.CAD
 {
@@ -10,14 +12,22 @@ namespace Aspose.CAD
 
     public class Image : IDisposable
     {
+        private Image()
+        {
+        }
+
+        /// <summary>Opens the drawing (a missing file throws).</summary>
         public static Image Load(string path)
         {
-            throw new NotSupportedException();
+            File.ReadAllBytes(path);
+            return new Image();
         }
 
         public void Save(string path, ImageOptions.PdfOptions options)
         {
-            throw new NotSupportedException();
+            var size = options.VectorRasterizationOptions;
+            var page = new TextPage { Width = size.PageWidth, Height = size.PageHeight };
+            File.WriteAllBytes(path, TextPdf.Build(new[] { page }));
         }
 
         public void Dispose()
