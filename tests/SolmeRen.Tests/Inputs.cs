@@ -14,6 +14,7 @@ using UglyToad.PdfPig.Core;
 using UglyToad.PdfPig.Fonts.Standard14Fonts;
 using UglyToad.PdfPig.Writer;
 using Xunit;
+using S = DocumentFormat.OpenXml.Spreadsheet;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace SolmeRen.Tests
@@ -53,6 +54,22 @@ namespace SolmeRen.Tests
         {
             using (var docx = WordprocessingDocument.Open(path, false))
                 return docx.MainDocumentPart.Document.Body.Descendants<W.Paragraph>().Select(x => x.InnerText).ToArray();
+        }
+
+        /// <summary>An .xlsx of one sheet, its texts in the shared string table as Excel writes them.</summary>
+        public static string Xlsx(string dir, string name, params string[][] rows)
+        {
+            var path = Path.Combine(dir, name);
+            using (var xlsx = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
+            {
+                var book = xlsx.AddWorkbookPart();
+                var strings = rows.SelectMany(x => x).Distinct().ToList();
+                book.AddNewPart<SharedStringTablePart>().SharedStringTable = new S.SharedStringTable(strings.Select(x => new S.SharedStringItem(new S.Text(x))));
+                var sheet = book.AddNewPart<WorksheetPart>();
+                sheet.Worksheet = new S.Worksheet(new S.SheetData(rows.Select(r => new S.Row(r.Select(c => new S.Cell(new S.CellValue(strings.IndexOf(c).ToString())) { DataType = S.CellValues.SharedString })))));
+                book.Workbook = new S.Workbook(new S.Sheets(new S.Sheet { Id = book.GetIdOfPart(sheet), SheetId = 1, Name = "Data" }));
+            }
+            return path;
         }
 
         /// <summary>A PDF with the same PNG drawn on each of its pages.</summary>

@@ -1,5 +1,4 @@
 // Stand-in for Aspose.Pdf's conversions to other formats: each writes the document's text, page after page. See README.md.
-using System;
 using System.IO;
 using System.Linq;
 using System.Security;
@@ -29,9 +28,19 @@ namespace Aspose.Pdf
             File.WriteAllText(Path.Combine(folder, "style.css"), ".page { margin: 1em 0; border-bottom: 1px solid #ccc; }\n");
         }
 
+        /// <summary>A .pptx with a slide per page, of the page's size, holding that page's text.</summary>
         internal static void SavePptx(Document document, string path)
         {
-            throw new NotSupportedException();
+            var presentation = new Slides.Presentation();
+            presentation.Slides.Items.Clear();
+            foreach (var page in document.Pages)
+            {
+                var slide = new Slides.Slide();
+                slide.Texts.AddRange(PageText.Lines(page).Select(x => string.Join(" ", x)));
+                presentation.Slides.Items.Add(slide);
+            }
+            presentation.SlideSize.SetSize((float)document.PageInfo.Width, (float)document.PageInfo.Height, Slides.SlideSizeScaleType.DoNotScale);
+            presentation.Save(path, Slides.Export.SaveFormat.Pptx);
         }
 
         /// <summary>A .docx with a paragraph per line.</summary>
@@ -41,9 +50,12 @@ namespace Aspose.Pdf
             new Words.Document(lines).Save(stream, Words.SaveFormat.Docx);
         }
 
+        /// <summary>An .xlsx of one sheet with a row per line, words far apart in separate cells.</summary>
         internal static void SaveXlsx(Document document, Stream stream)
         {
-            throw new NotSupportedException();
+            var workbook = new Cells.Workbook();
+            workbook.Worksheets[0].Rows.AddRange(document.Pages.SelectMany(PageText.Lines));
+            workbook.Save(stream, Cells.SaveFormat.Xlsx);
         }
     }
 }

@@ -39,22 +39,7 @@ namespace SolmeRen.Core.Tools
                         ImageCompression = PdfImageCompression.Jpeg,
                         TextCompression = PdfTextCompression.None
                     };
-                var memoryStream = new MemoryStream();
-                wordFile.Save(memoryStream, saveOptions);
-                PdfoutFile = new Document(memoryStream);
-
-                memoryStream.Flush();
-
-                var removePageNumber =
-                    SolmeRen.GetUnSelectedPageNumbers(option.PageRange, totalPageCount);
-
-                if (removePageNumber.Count > 0)
-                    PdfoutFile.Pages.Delete(removePageNumber.ToArray());
-
-                if (string.IsNullOrEmpty(option.OutPath))
-                    return;
-
-                PdfoutFile.Save(option.OutPath);
+                SaveAsPdf(memoryStream => wordFile.Save(memoryStream, saveOptions), option);
             }
             catch (Exception ex)
             {
@@ -62,30 +47,78 @@ namespace SolmeRen.Core.Tools
             }
         }
 
-        protected override void ConvertFromDwg(ConvertOption option)
+        protected override void ConvertFromExcel(Aspose.Cells.Workbook excelFile, ConvertOption option)
         {
+            base.ConvertFromExcel(excelFile, option);
+
             try
             {
-                using (var image = Image.Load(option.InputFile))
-                {
-                    var rasterizationOptions = new CadRasterizationOptions()
-                    {
-                        PageWidth = 1600,
-                        PageHeight = 1600,
-                        BackgroundColor = Aspose.CAD.Color.White
-                    };
-
-                    var pdfOptions = new PdfOptions
-                    {
-                        VectorRasterizationOptions = rasterizationOptions
-                    };
-
-                    image.Save(option.OutPath, pdfOptions);
-                }
+                SaveAsPdf(memoryStream => excelFile.Save(memoryStream, Aspose.Cells.SaveFormat.Pdf), option);
             }
             catch (Exception ex)
             {
                 _bnLogger.Err(ex.ToString());
+            }
+        }
+
+        protected override void ConvertFromPpt(Aspose.Slides.Presentation pptFile, ConvertOption option)
+        {
+            base.ConvertFromPpt(pptFile, option);
+
+            try
+            {
+                SaveAsPdf(memoryStream => pptFile.Save(memoryStream, Aspose.Slides.Export.SaveFormat.Pdf), option);
+            }
+            catch (Exception ex)
+            {
+                _bnLogger.Err(ex.ToString());
+            }
+        }
+
+        private void SaveAsPdf(Action<MemoryStream> save, ConvertOption option)
+        {
+            var memoryStream = new MemoryStream();
+            save(memoryStream);
+            PdfoutFile = new Document(memoryStream);
+
+            memoryStream.Flush();
+
+            var removePageNumber =
+                SolmeRen.GetUnSelectedPageNumbers(option.PageRange, PdfoutFile.Pages.Count);
+
+            if (removePageNumber.Count > 0)
+                PdfoutFile.Pages.Delete(removePageNumber.ToArray());
+
+            if (string.IsNullOrEmpty(option.OutPath))
+                return;
+
+            PdfoutFile.Save(option.OutPath);
+        }
+
+        protected override void ConvertFromDwg(ConvertOption option)
+        {
+            try
+            {
+            using (var image = Image.Load(option.InputFile))
+            {
+                var rasterizationOptions = new CadRasterizationOptions()
+                {
+                    PageWidth = 1600,
+                    PageHeight = 1600,
+                    BackgroundColor = Aspose.CAD.Color.White
+                };
+
+                var pdfOptions = new PdfOptions
+                {
+                    VectorRasterizationOptions = rasterizationOptions
+                };
+
+                image.Save(option.OutPath, pdfOptions);
+            }
+            }
+            catch (Exception ex)
+            {
+            _bnLogger.Err(ex.ToString());
             }
         }
 
