@@ -52,6 +52,18 @@ namespace SolmeRen.Tests
         }
     }
 
+    /// <summary>The message dialog ("m"): keeps each message and answers the cancel command.</summary>
+    internal class MessageDialogDouble : IDialogService
+    {
+        public readonly List<string> Messages = new List<string>();
+
+        public UICommand ShowDialog(IEnumerable<UICommand> dialogCommands, string title, object viewModel)
+        {
+            Messages.Add(((ViewModel.BnMessageViewModel)viewModel).msg);
+            return dialogCommands.First(x => x.IsCancel);
+        }
+    }
+
     internal static class TestFolder
     {
         /// <summary>A fresh folder under TEMP for one test.</summary>
