@@ -15,16 +15,8 @@ namespace SolmeRen.Core
             using (var rsa = new RSACryptoServiceProvider())
             {
                 rsa.FromXmlString(publicKeyXml);
-                var data = Encoding.UTF8.GetBytes(text);
-                var blockSize = rsa.KeySize / 8 - 11;
-                var result = new List<byte>();
-                for (var i = 0; i < data.Length; i += blockSize)
-                {
-                    var block = new byte[Math.Min(blockSize, data.Length - i)];
-                    Array.Copy(data, i, block, 0, block.Length);
-                    result.AddRange(rsa.Encrypt(block, false));
-                }
-                return Convert.ToBase64String(result.ToArray());
+                var data = InBlocks(Encoding.UTF8.GetBytes(text), rsa.KeySize / 8 - 11, x => rsa.Encrypt(x, false));
+                return Convert.ToBase64String(data);
             }
         }
 
@@ -38,22 +30,26 @@ namespace SolmeRen.Core
                 using (var rsa = new RSACryptoServiceProvider())
                 {
                     rsa.FromXmlString(privateKeyXml);
-                    var data = Convert.FromBase64String(value);
-                    var blockSize = rsa.KeySize / 8;
-                    var result = new List<byte>();
-                    for (var i = 0; i < data.Length; i += blockSize)
-                    {
-                        var block = new byte[Math.Min(blockSize, data.Length - i)];
-                        Array.Copy(data, i, block, 0, block.Length);
-                        result.AddRange(rsa.Decrypt(block, false));
-                    }
-                    return Encoding.UTF8.GetString(result.ToArray());
+                    var data = InBlocks(Convert.FromBase64String(value), rsa.KeySize / 8, x => rsa.Decrypt(x, false));
+                    return Encoding.UTF8.GetString(data);
                 }
             }
             catch (Exception)
             {
                 return string.Empty;
             }
+        }
+
+        private static byte[] InBlocks(byte[] data, int blockSize, Func<byte[], byte[]> transform)
+        {
+            var result = new List<byte>();
+            for (var i = 0; i < data.Length; i += blockSize)
+            {
+                var block = new byte[Math.Min(blockSize, data.Length - i)];
+                Array.Copy(data, i, block, 0, block.Length);
+                result.AddRange(transform(block));
+            }
+            return result.ToArray();
         }
     }
 }

@@ -91,12 +91,18 @@ namespace Aspose.Pdf
 
         private static byte[] ToPng(byte[] content)
         {
-            using (var image = System.Drawing.Image.FromStream(new MemoryStream(content)))
             using (var png = new MemoryStream())
             {
-                image.Save(png, ImageFormat.Png);
+                Recode(content, png, ImageFormat.Png);
                 return png.ToArray();
             }
+        }
+
+        /// <summary>An image file's bytes written again in that format, through System.Drawing.</summary>
+        internal static void Recode(byte[] content, Stream target, ImageFormat format)
+        {
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(content)))
+                image.Save(target, format);
         }
     }
 
@@ -192,9 +198,7 @@ namespace Aspose.Pdf
         public void Save(Stream stream, ImageFormat format)
         {
             byte[] png;
-            var content = _image.TryGetPng(out png) ? png : _image.RawBytes.ToArray();
-            using (var image = System.Drawing.Image.FromStream(new MemoryStream(content)))
-                image.Save(stream, format);
+            Page.Recode(_image.TryGetPng(out png) ? png : _image.RawBytes.ToArray(), stream, format);
         }
     }
 }

@@ -110,8 +110,7 @@ namespace Aspose.Slides
 
         private static void Add(ZipArchive zip, string name, string xml)
         {
-            using (var writer = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
-                writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n" + xml);
+            Streams.AddText(zip, name, "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>\n" + xml);
         }
     }
 }

@@ -158,19 +158,13 @@ namespace Aspose.Words
             {
                 using (var zip = new ZipArchive(stream, ZipArchiveMode.Create))
                 {
-                    Add(zip, "mimetype", "application/epub+zip", CompressionLevel.NoCompression);
-                    Add(zip, "META-INF/container.xml", "<?xml version=\"1.0\"?>\n<container version=\"1.0\" xmlns=\"urn:oasis:names:tc:opendocument:xmlns:container\"><rootfiles><rootfile full-path=\"OEBPS/content.opf\" media-type=\"application/oebps-package+xml\"/></rootfiles></container>\n");
-                    Add(zip, "OEBPS/content.opf", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<package xmlns=\"http://www.idpf.org/2007/opf\" version=\"3.0\" unique-identifier=\"id\"><metadata xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:identifier id=\"id\">urn:uuid:" + System.Guid.NewGuid() + "</dc:identifier><dc:title>Document</dc:title><dc:language>en</dc:language><meta property=\"dcterms:modified\">" + System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ") + "</meta></metadata><manifest><item id=\"page\" href=\"page.xhtml\" media-type=\"application/xhtml+xml\" properties=\"nav\"/></manifest><spine><itemref idref=\"page\"/></spine></package>\n");
-                    Add(zip, "OEBPS/page.xhtml", page.ToString());
+                    Streams.AddText(zip, "mimetype", "application/epub+zip", CompressionLevel.NoCompression);
+                    Streams.AddText(zip, "META-INF/container.xml", "<?xml version=\"1.0\"?>\n<container version=\"1.0\" xmlns=\"urn:oasis:names:tc:opendocument:xmlns:container\"><rootfiles><rootfile full-path=\"OEBPS/content.opf\" media-type=\"application/oebps-package+xml\"/></rootfiles></container>\n");
+                    Streams.AddText(zip, "OEBPS/content.opf", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<package xmlns=\"http://www.idpf.org/2007/opf\" version=\"3.0\" unique-identifier=\"id\"><metadata xmlns:dc=\"http://purl.org/dc/elements/1.1/\"><dc:identifier id=\"id\">urn:uuid:" + System.Guid.NewGuid() + "</dc:identifier><dc:title>Document</dc:title><dc:language>en</dc:language><meta property=\"dcterms:modified\">" + System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ") + "</meta></metadata><manifest><item id=\"page\" href=\"page.xhtml\" media-type=\"application/xhtml+xml\" properties=\"nav\"/></manifest><spine><itemref idref=\"page\"/></spine></package>\n");
+                    Streams.AddText(zip, "OEBPS/page.xhtml", page.ToString());
                 }
                 return stream.ToArray();
             }
-        }
-
-        private static void Add(ZipArchive zip, string name, string text, CompressionLevel level = CompressionLevel.Optimal)
-        {
-            using (var writer = new StreamWriter(zip.CreateEntry(name, level).Open(), new UTF8Encoding(false)))
-                writer.Write(text);
         }
     }
 }
