@@ -4,9 +4,10 @@ using System.IO;
 
 namespace Aspose
 {
-    internal static class Licensing
+    /// <summary>The one licence check of every Aspose part: it refuses.</summary>
+    public abstract class RefusingLicense
     {
-        internal static void Refuse(Stream stream)
+        public void SetLicense(Stream stream)
         {
             throw new InvalidOperationException("The licence is not valid.");
         }
@@ -15,40 +16,35 @@ namespace Aspose
 
 namespace Aspose.Pdf
 {
-    public class License
+    public class License : RefusingLicense
     {
-        public void SetLicense(Stream stream) { Licensing.Refuse(stream); }
     }
 }
 
 namespace Aspose.Words
 {
-    public class License
+    public class License : RefusingLicense
     {
-        public void SetLicense(Stream stream) { Licensing.Refuse(stream); }
     }
 }
 
 namespace Aspose.Cells
 {
-    public class License
+    public class License : RefusingLicense
     {
-        public void SetLicense(Stream stream) { Licensing.Refuse(stream); }
     }
 }
 
 namespace Aspose.Slides
 {
-    public class License
+    public class License : RefusingLicense
     {
-        public void SetLicense(Stream stream) { Licensing.Refuse(stream); }
     }
 }
 
 namespace Aspose.CAD
 {
-    public class License
+    public class License : RefusingLicense
     {
-        public void SetLicense(Stream stream) { Licensing.Refuse(stream); }
     }
 }

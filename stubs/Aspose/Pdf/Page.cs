@@ -15,6 +15,7 @@ namespace Aspose.Pdf
     {
         private readonly PdfDocument _source;
         private readonly int _number;
+        private Resources _resources;
 
         internal Page()
         {
@@ -37,9 +38,10 @@ namespace Aspose.Pdf
 
         public Rectangle CropBox { get; set; }
 
+        /// <summary>The page's images, read once.</summary>
         public Resources Resources
         {
-            get { return new Resources(_source == null ? new List<XImage>() : Content.GetImages().Select(x => new XImage(x)).ToList()); }
+            get { return _resources ?? (_resources = new Resources(_source == null ? new List<XImage>() : Content.GetImages().Select(x => new XImage(x)).ToList())); }
         }
 
         /// <summary>The page as PdfPig reads it; null for a new page.</summary>
