@@ -89,10 +89,12 @@ namespace SolmeRen.Tests
         public void PdfToPngWritesAPicturePerPage()
         {
             var dir = TestFolder.Create();
-            var input = Inputs.Pdf(dir, "slides.pdf", "one", "two");
-            Inputs.Run("1-06", new[] { input });
+            var first = Inputs.Pdf(dir, "slides.pdf", "one", "two", "three", "four");
+            var second = Inputs.Pdf(dir, "notes.pdf", "five", "six");
+            var vm = Inputs.Run("1-06", new[] { first, second });
+            Assert.All(vm.CurrentFiles, x => Assert.Equal(100, x.Status));
             var pictures = Directory.GetFiles(dir, "*.png", SearchOption.AllDirectories);
-            Assert.Equal(2, pictures.Length);
+            Assert.Equal(6, pictures.Length);
             using (var picture = System.Drawing.Image.FromFile(pictures[0]))
                 Assert.Equal(2480, picture.Width);
         }

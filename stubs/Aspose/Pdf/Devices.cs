@@ -26,7 +26,16 @@ namespace Aspose.Pdf.Devices
             _resolution = resolution;
         }
 
+        // libgdiplus' text drawing is not thread-safe, and the program converts each file on its own task
+        private static readonly object Drawing = new object();
+
         public void Process(Page page, string path)
+        {
+            lock (Drawing)
+                Draw(page, path);
+        }
+
+        private void Draw(Page page, string path)
         {
             var scale = _resolution.Value / 72.0;
             var height = page.PageInfo.Height;
