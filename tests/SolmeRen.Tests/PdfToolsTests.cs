@@ -1,6 +1,8 @@
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using DevExpress.Mvvm;
 using PdfSharp.Pdf.IO;
 using Xunit;
@@ -27,6 +29,7 @@ namespace SolmeRen.Tests
             using (var pdf = PdfReader.Open(input, PdfDocumentOpenMode.Modify))
             {
                 pdf.SecuritySettings.UserPassword = "pw";
+                pdf.SecurityHandler.SetEncryptionToV5();
                 pdf.Save(input);
             }
 
@@ -35,7 +38,14 @@ namespace SolmeRen.Tests
 
             vm = Inputs.Run("3-02", new[] { input }, "pw");
             Assert.Equal(100, vm.CurrentFiles[0].Status);
-            Assert.Equal(new[] { "secret page" }, Inputs.PdfText(Path.Combine(dir, "locked_Decryped.pdf")));
+            var output = Path.Combine(dir, "locked_Decryped.pdf");
+            Assert.Equal(new[] { "secret page" }, Inputs.PdfText(output));
+            // each stream's data ends where its /Length says
+            var text = Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(output));
+            var streams = Regex.Matches(text, @"/Length (\d+)[^\n]*>>\s*stream\r?\n");
+            Assert.NotEmpty(streams);
+            foreach (Match stream in streams)
+                Assert.Matches(@"^\s*endstream", text.Substring(stream.Index + stream.Length + int.Parse(stream.Groups[1].Value), 12));
         }
 
         [Fact]

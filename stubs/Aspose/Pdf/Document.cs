@@ -108,7 +108,7 @@ namespace Aspose.Pdf
             using (var stream = new MemoryStream())
             {
                 var writer = _optimize ? PdfWriterType.ObjectInMemoryDedup : PdfWriterType.Default;
-                using (var builder = new PdfDocumentBuilder(stream, false, writer, 1.7, null))
+                using (var builder = new PdfDocumentBuilder(stream, false, writer, 1.7, new StreamTokenWriter()))
                 {
                     foreach (var page in Pages)
                         page.WriteTo(builder);
