@@ -72,13 +72,19 @@ namespace SolmeRen.Tests
             return path;
         }
 
-        /// <summary>A PDF with the same PNG drawn on each of its pages.</summary>
-        public static string PdfWithImage(string dir, string name, int pages)
+        /// <summary>A PDF with the same picture drawn on each of its pages: a small PNG, or the JPEG given.</summary>
+        public static string PdfWithImage(string dir, string name, int pages, byte[] jpeg = null)
         {
             var png = Picture(64, 48, ImageFormat.Png);
             var builder = new PdfDocumentBuilder();
             for (var i = 0; i < pages; i++)
-                builder.AddPage(PageSize.A4).AddPng(png, new PdfRectangle(72, 500, 328, 692));
+            {
+                var page = builder.AddPage(PageSize.A4);
+                if (jpeg == null)
+                    page.AddPng(png, new PdfRectangle(72, 500, 328, 692));
+                else
+                    page.AddJpeg(jpeg, new PdfRectangle(72, 500, 328, 692));
+            }
             var path = Path.Combine(dir, name);
             File.WriteAllBytes(path, builder.Build());
             return path;

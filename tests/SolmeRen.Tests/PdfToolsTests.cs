@@ -49,14 +49,22 @@ namespace SolmeRen.Tests
         }
 
         [Fact]
-        public void CompressMergesTheRepeatedImage()
+        public void CompressShrinksAPhotoAndMergesARepeatedImage()
         {
             var dir = TestFolder.Create();
-            var input = Inputs.PdfWithImage(dir, "photos.pdf", 3);
-            Inputs.Run("3-03", new[] { input });
-            var output = new FileInfo(Path.Combine(dir, "photos_Compressed.pdf"));
-            Assert.True(output.Length < new FileInfo(input).Length);
-            Assert.Equal(3, Inputs.PdfText(output.FullName).Length);
+            var repeated = Inputs.PdfWithImage(dir, "photos.pdf", 3);
+            var photo = Inputs.PdfWithImage(dir, "photo.pdf", 1, Inputs.Picture(800, 600, ImageFormat.Jpeg));
+            Inputs.Run("3-03", new[] { repeated, photo });
+            foreach (var input in new[] { repeated, photo })
+            {
+                var output = Path.ChangeExtension(input, null) + "_Compressed.pdf";
+                Assert.True(new FileInfo(output).Length < new FileInfo(input).Length);
+                using (var pdf = UglyToad.PdfPig.PdfDocument.Open(output))
+                {
+                    Assert.Equal(Inputs.PdfText(input).Length, pdf.NumberOfPages);
+                    Assert.All(pdf.GetPages(), p => Assert.Single(p.GetImages()));
+                }
+            }
         }
 
         [Fact]

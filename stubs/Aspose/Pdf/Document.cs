@@ -19,7 +19,7 @@ namespace Aspose.Pdf
 
     public class Document : IDisposable
     {
-        private bool _optimize;
+        private OptimizationOptions _optimization;
 
         public Document()
         {
@@ -58,10 +58,11 @@ namespace Aspose.Pdf
         {
         }
 
-        /// <summary>The next Save merges duplicate objects.</summary>
+        /// <summary>The next Save writes the streams Flate-compressed, merges duplicate objects when asked, and with
+        /// CompressImages writes each page image again as a JPEG of ImageQuality where that is smaller.</summary>
         public void OptimizeResources(OptimizationOptions options)
         {
-            _optimize = true;
+            _optimization = options;
         }
 
         public void Save(string path)
@@ -105,16 +106,21 @@ namespace Aspose.Pdf
 
         internal byte[] ToPdf()
         {
+            var optimize = _optimization != null;
+            var jpegs = new Dictionary<string, byte[]>();
+            if (optimize && _optimization.CompressImages)
+                foreach (var image in Pages.Where(x => x.Content != null).SelectMany(x => x.Content.GetImages()).Where(x => !x.IsImageMask))
+                    jpegs[Convert.ToBase64String(image.RawBytes.ToArray())] = new XImage(image).ToJpeg(_optimization.ImageQuality);
             using (var stream = new MemoryStream())
             {
-                var writer = _optimize ? PdfWriterType.ObjectInMemoryDedup : PdfWriterType.Default;
-                using (var builder = new PdfDocumentBuilder(stream, false, writer, 1.7, new StreamTokenWriter()))
+                var writer = optimize && _optimization.LinkDuplcateStreams ? PdfWriterType.ObjectInMemoryDedup : PdfWriterType.Default;
+                using (var builder = new PdfDocumentBuilder(stream, false, writer, 1.7, new StreamTokenWriter(optimize, jpegs)))
                 {
                     foreach (var page in Pages)
                         page.WriteTo(builder);
                     builder.Build();
                 }
-                _optimize = false;
+                _optimization = null;
                 return stream.ToArray();
             }
         }

@@ -199,8 +199,34 @@ namespace Aspose.Pdf
         /// <summary>Writes the image in that format (a JPEG is kept as its own bytes when PdfPig can't make a PNG of it).</summary>
         public void Save(Stream stream, ImageFormat format)
         {
+            Page.Recode(Readable(), stream, format);
+        }
+
+        /// <summary>The image as a JPEG of that quality; null when System.Drawing can't read it.</summary>
+        internal byte[] ToJpeg(int quality)
+        {
+            var parameters = new EncoderParameters(1);
+            parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
+            try
+            {
+                using (var image = System.Drawing.Image.FromStream(new MemoryStream(Readable())))
+                using (var jpeg = new MemoryStream())
+                {
+                    image.Save(jpeg, ImageCodecInfo.GetImageEncoders().First(x => x.FormatID == ImageFormat.Jpeg.Guid), parameters);
+                    return jpeg.ToArray();
+                }
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>PdfPig's PNG of the image, else its stream's own bytes (a JPEG).</summary>
+        private byte[] Readable()
+        {
             byte[] png;
-            Page.Recode(_image.TryGetPng(out png) ? png : _image.RawBytes.ToArray(), stream, format);
+            return _image.TryGetPng(out png) ? png : _image.RawBytes.ToArray();
         }
     }
 }
