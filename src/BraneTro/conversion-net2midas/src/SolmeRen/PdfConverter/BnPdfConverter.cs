@@ -99,26 +99,26 @@ namespace SolmeRen.Core.Tools
         {
             try
             {
-            using (var image = Image.Load(option.InputFile))
-            {
-                var rasterizationOptions = new CadRasterizationOptions()
+                using (var image = Image.Load(option.InputFile))
                 {
-                    PageWidth = 1600,
-                    PageHeight = 1600,
-                    BackgroundColor = Aspose.CAD.Color.White
-                };
+                    var rasterizationOptions = new CadRasterizationOptions()
+                    {
+                        PageWidth = 1600,
+                        PageHeight = 1600,
+                        BackgroundColor = Aspose.CAD.Color.White
+                    };
 
-                var pdfOptions = new PdfOptions
-                {
-                    VectorRasterizationOptions = rasterizationOptions
-                };
+                    var pdfOptions = new PdfOptions
+                    {
+                        VectorRasterizationOptions = rasterizationOptions
+                    };
 
-                image.Save(option.OutPath, pdfOptions);
-            }
+                    image.Save(option.OutPath, pdfOptions);
+                }
             }
             catch (Exception ex)
             {
-            _bnLogger.Err(ex.ToString());
+                _bnLogger.Err(ex.ToString());
             }
         }
 
