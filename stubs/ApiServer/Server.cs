@@ -83,9 +83,17 @@ namespace ApiServer
                     context.Response.StatusCode = 500;
                 }
                 var bytes = Encoding.UTF8.GetBytes(answer ?? "{\"code\":0,\"msg\":\"unknown action\"}");
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                try
+                {
+                    context.Response.ContentType = "application/json";
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception)
+                {
+                    // the client has gone: only its request is lost
+                    context.Response.Abort();
+                }
             }
         }
 
