@@ -109,7 +109,7 @@ namespace Aspose.Pdf
             var optimize = _optimization != null;
             var jpegs = new Dictionary<string, byte[]>();
             if (optimize && _optimization.CompressImages)
-                foreach (var image in Pages.Where(x => x.Content != null).SelectMany(x => x.Content.GetImages()).Where(x => !x.IsImageMask))
+                foreach (var image in Pages.Select(x => x.Content).Where(x => x != null).SelectMany(x => x.GetImages()).Where(x => !x.IsImageMask))
                     jpegs[Convert.ToBase64String(image.RawBytes.ToArray())] = new XImage(image).ToJpeg(_optimization.ImageQuality);
             using (var stream = new MemoryStream())
             {

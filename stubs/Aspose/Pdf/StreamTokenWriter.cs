@@ -28,7 +28,7 @@ namespace Aspose.Pdf
             var dictionary = streamToken.StreamDictionary;
             var data = streamToken.Data.ToArray();
             byte[] jpeg;
-            if (_jpegs.TryGetValue(Convert.ToBase64String(data), out jpeg) && jpeg != null && jpeg.Length < data.Length)
+            if (_jpegs.Count > 0 && _jpegs.TryGetValue(Convert.ToBase64String(data), out jpeg) && jpeg != null && jpeg.Length < data.Length)
             {
                 dictionary = dictionary.Without(NameToken.DecodeParms).Without(NameToken.Decode).With(NameToken.Filter, NameToken.DctDecode)
                     .With(NameToken.ColorSpace, NameToken.Devicergb).With(NameToken.BitsPerComponent, new NumericToken(8));
