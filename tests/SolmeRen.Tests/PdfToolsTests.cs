@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using DevExpress.Mvvm;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Filters;
 using PdfSharp.Pdf.IO;
 using Xunit;
 
@@ -88,9 +90,19 @@ namespace SolmeRen.Tests
         {
             var dir = TestFolder.Create();
             var input = Inputs.PdfWithImage(dir, "photos.pdf", 2);
-            Inputs.Run("3-05", new[] { input });
+            // a JPEG behind ASCII85, as reportlab stores it
+            var photo = Inputs.PdfWithImage(dir, "photo.pdf", 1, Inputs.Picture(80, 60, ImageFormat.Jpeg));
+            using (var pdf = PdfReader.Open(photo, PdfDocumentOpenMode.Modify))
+            {
+                var image = pdf.Internals.GetAllObjects().OfType<PdfDictionary>().Single(x => x.Elements.GetName("/Subtype") == "/Image");
+                image.Stream.Value = new Ascii85Decode().Encode(image.Stream.Value);
+                image.Elements["/Filter"] = new PdfArray(pdf, new PdfName("/ASCII85Decode"), new PdfName("/DCTDecode"));
+                pdf.Save(photo);
+            }
+            Inputs.Run("3-05", new[] { input, photo });
             var images = Directory.GetFiles(Path.Combine(dir, "photos")).Select(Path.GetFileName).OrderBy(x => x);
             Assert.Equal(new[] { "1_1.jpg", "2_1.jpg" }, images);
+            Assert.Equal(new[] { "1_1.jpg" }, Directory.GetFiles(Path.Combine(dir, "photo")).Select(Path.GetFileName));
         }
 
         [Fact]

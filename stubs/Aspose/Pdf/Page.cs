@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Filters;
 using UglyToad.PdfPig.Writer;
 
 namespace Aspose.Pdf
@@ -222,11 +223,17 @@ namespace Aspose.Pdf
             }
         }
 
-        /// <summary>PdfPig's PNG of the image, else its stream's own bytes (a JPEG).</summary>
+        /// <summary>PdfPig's PNG of the image, else its stream's bytes with the filters before DCTDecode undone (a JPEG).</summary>
         private byte[] Readable()
         {
             byte[] png;
-            return _image.TryGetPng(out png) ? png : _image.RawBytes.ToArray();
+            if (_image.TryGetPng(out png))
+                return png;
+            var data = _image.RawMemory;
+            var filters = DefaultFilterProvider.Instance.GetFilters(_image.ImageDictionary);
+            for (var i = 0; i < filters.Count && filters[i].IsSupported; i++)
+                data = filters[i].Decode(data, _image.ImageDictionary, DefaultFilterProvider.Instance, i);
+            return data.ToArray();
         }
     }
 }
