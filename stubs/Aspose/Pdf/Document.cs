@@ -110,7 +110,11 @@ namespace Aspose.Pdf
             var jpegs = new Dictionary<string, byte[]>();
             if (optimize && _optimization.CompressImages)
                 foreach (var image in Pages.Select(x => x.Content).Where(x => x != null).SelectMany(x => x.GetImages()).Where(x => !x.IsImageMask))
-                    jpegs[Convert.ToBase64String(image.RawBytes.ToArray())] = new XImage(image).ToJpeg(_optimization.ImageQuality);
+                {
+                    var key = Convert.ToBase64String(image.RawBytes.ToArray());
+                    if (!jpegs.ContainsKey(key))
+                        jpegs[key] = new XImage(image).ToJpeg(_optimization.ImageQuality);
+                }
             using (var stream = new MemoryStream())
             {
                 var writer = optimize && _optimization.LinkDuplcateStreams ? PdfWriterType.ObjectInMemoryDedup : PdfWriterType.Default;
