@@ -42,6 +42,39 @@ namespace SolmeRen.Tests
             return path;
         }
 
+        /// <summary>Pages of random letters, in lines, written as plain PDF objects: a large input made in a moment,
+        /// where the builder takes seconds.</summary>
+        public static string LargePdf(string dir, string name, int pages)
+        {
+            const string letters = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+            var random = new Random(1);
+            var objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Count " + pages + " /Kids [" };
+            objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>");
+            for (var i = 0; i < pages; i++)
+            {
+                var lines = Enumerable.Range(0, 36).Select(x => "(" + new string(Enumerable.Range(0, 90).Select(y => letters[random.Next(letters.Length)]).ToArray()) + ") '");
+                var content = "BT /F1 8 Tf 14 TL 20 800 Td " + string.Join(" ", lines) + " ET";
+                objects.Add("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream");
+                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents " + objects.Count + " 0 R >>");
+                objects[1] += " " + objects.Count + " 0 R";
+            }
+            objects[1] += " ] >>";
+            var pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (var i = 0; i < objects.Count; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.AppendFormat("{0} 0 obj\n{1}\nendobj\n", i + 1, objects[i]);
+            }
+            var xref = pdf.Length;
+            pdf.AppendFormat("xref\n0 {0}\n0000000000 65535 f \n", objects.Count + 1);
+            offsets.ForEach(x => pdf.AppendFormat("{0:D10} 00000 n \n", x));
+            pdf.AppendFormat("trailer\n<< /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", objects.Count + 1, xref);
+            var path = Path.Combine(dir, name);
+            File.WriteAllText(path, pdf.ToString());
+            return path;
+        }
+
         public static string Docx(string dir, string name, IEnumerable<string> paragraphs)
         {
             var path = Path.Combine(dir, name);

@@ -17,6 +17,7 @@ namespace SolmeRen.Tests
             var input = Inputs.Pdf(dir, "two.pdf", "first page", "second page");
             var output = Path.Combine(dir, "two.docx");
             var pages = new List<int>();
+            var large = Path.Combine(dir, "large.docx");
             using (var pdf2Word = new PDF2Word { LaunchTimeout = 30000 })
             {
                 pdf2Word.OnPageStart += (number, count, file) =>
@@ -25,9 +26,12 @@ namespace SolmeRen.Tests
                     return cnvResponse.CNV_CONTINUE;
                 };
                 pdf2Word.ConvertToWord(input, output);
+                // a reply larger than the pipe delivers at once
+                File.WriteAllBytes(large, pdf2Word.ConvertToWord2(Inputs.LargePdf(dir, "large.pdf", 120)));
             }
-            Assert.Equal(new[] { 1, 2 }, pages);
+            Assert.Equal(new[] { 1, 2 }.Concat(Enumerable.Range(1, 120)), pages);
             Assert.Equal(new[] { "first page", "second page" }, Inputs.DocxParagraphs(output).Where(x => x.Length > 0));
+            Assert.Equal(120 * 36, Inputs.DocxParagraphs(large).Length);
         }
 
         [Fact]

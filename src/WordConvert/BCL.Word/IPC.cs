@@ -62,7 +62,7 @@ namespace SolmeRen.Core.BCL.Word
                     UseShellExecute = false,
                     CreateNoWindow = true
                 };
-                Process.Start(loader);
+                Process.Start(loader).Dispose();
                 sandboxPipe = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut);
                 sandboxPipe.Connect(launchTimeout);
             }
@@ -137,12 +137,27 @@ namespace SolmeRen.Core.BCL.Word
             data3 = BitConverter.GetBytes(sendRaw.Length);
             sandboxPipe.Write(data3, 0, data3.Length);
             sandboxPipe.Write(sendRaw, 0, sendRaw.Length);
-            sandboxPipe.Read(data3, 0, data3.Length);
+            Read(data3);
             receiveCount = BitConverter.ToInt32(data3, 0);
             data5 = new byte[receiveCount];
-            sandboxPipe.Read(data5, 0, receiveCount);
+            Read(data5);
             sendBuff.Clear();
             return data5;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void Read(byte[] data)
+        {
+            int offset = 0, count;
+            while (offset < data.Length)
+            {
+                count = sandboxPipe.Read(data, offset, data.Length - offset);
+                if (count == 0)
+                {
+                    throw new PDF2WordException("Communication error", hrError.ERROR_INTERNAL);
+                }
+                offset += count;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
