@@ -44,6 +44,10 @@ namespace SolmeRen.Tests
             var css = Path.Combine(Path.GetDirectoryName(html), Path.GetFileNameWithoutExtension(html) + "_files");
             Assert.Contains(Path.GetFileName(css) + "/style.css", text);
             Assert.True(File.Exists(Path.Combine(css, "style.css")));
+
+            // a name holding ".html", as a saved web page's printout has it
+            var printout = Inputs.Pdf(TestFolder.Create(), "index.html.pdf", "printed");
+            Assert.Equal(100, Inputs.Run("1-04", new[] { printout }).CurrentFiles[0].Status);
         }
 
         [Fact]

@@ -36,14 +36,19 @@ namespace SolmeRen.Core.Tools
 
             int count = pdfFile.Pages.Count;
 
-            if (count == 0) { return; }
+            if (count == 0) { thread.Join(); return; }
 
             string filesFolder = fileOutPath.Replace(".html", "_files");
-            while (!Directory.Exists(filesFolder) || Directory.GetFiles(filesFolder, "style.css").Length == 0)
+            while (thread.IsAlive && (!Directory.Exists(filesFolder) || Directory.GetFiles(filesFolder, "style.css").Length == 0))
             {
                 Thread.Sleep(1000);
                 var stepPercentage = GetStepPercentage(100, 0.9);
                 this.AddStep(stepPercentage);
+            }
+            thread.Join();
+            if (par.error != null)
+            {
+                throw par.error;
             }
         }
 
@@ -97,9 +102,18 @@ namespace SolmeRen.Core.Tools
                 }
             }
 
+            public Exception error { get; private set; }
+
             public void pdf_to_html_callback()
             {
-                this.pdfDochtml.Save(outfilePath, Aspose.Pdf.SaveFormat.Html);
+                try
+                {
+                    this.pdfDochtml.Save(outfilePath, Aspose.Pdf.SaveFormat.Html);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
             }
         }
     }
