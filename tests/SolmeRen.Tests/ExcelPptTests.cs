@@ -23,6 +23,12 @@ namespace SolmeRen.Tests
                     .Select(r => string.Join("|", r.Elements<S.Cell>().Select(c => c.InnerText)));
                 Assert.Equal(new[] { "name|total", "row one" }, rows);
             }
+
+            // a range that selects no page gives an empty sheet
+            var single = Inputs.Pdf(dir, "single.pdf", "only page");
+            Assert.Equal(100, Inputs.Run("1-02", new[] { single }, "even").CurrentFiles[0].Status);
+            using (var xlsx = SpreadsheetDocument.Open(Path.Combine(dir, "single.xlsx"), false))
+                Assert.Single(xlsx.WorkbookPart.Workbook.Sheets.Elements<S.Sheet>());
         }
 
         [Fact]

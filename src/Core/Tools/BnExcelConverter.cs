@@ -61,6 +61,7 @@ namespace SolmeRen.Core.Tools
                         Aspose.Pdf.Page page = pdfFile.Pages[pageNumbers[j]];
                         pdfDoc.Pages.Add(page);
                         pdfDoc.Save(hdtmMstream, excelSaveOption);
+                        hdtmMstream.Position = 0;
                         Aspose.Cells.Workbook hdtmExcelFile = new Aspose.Cells.Workbook(hdtmMstream);
                         excelFile.Worksheets.Add(pageNumbers[j].ToString());
                         excelFile.Worksheets[j - index].Copy(hdtmExcelFile.Worksheets[0]);
@@ -72,7 +73,7 @@ namespace SolmeRen.Core.Tools
                     {
                         if (excelFile.Worksheets.Count < j - index + 1)
                         {
-                            excelFile.Worksheets.Add(pageNumbers[j].ToString());
+                            excelFile.Worksheets.Add(j < pageNumbers.Count ? pageNumbers[j].ToString() : "Sheet1");
                         }
                     }
                     finally
@@ -83,8 +84,14 @@ namespace SolmeRen.Core.Tools
                     hdtmMstream.Close();
                     hdtmMstream.Dispose();
                 }
-                excelFile.Save(stream, Aspose.Cells.SaveFormat.Auto);
-                stream.Close();
+                try
+                {
+                    excelFile.Save(stream, Aspose.Cells.SaveFormat.Auto);
+                }
+                finally
+                {
+                    stream.Close();
+                }
                 stream.Dispose();
                 this.AddStep(stepPercentage);
             }
