@@ -38,7 +38,7 @@ namespace SolmeRen.Core.Tools
             int num4 = (int) Math.Ceiling(list.Count / (double) num);
             string tempdir3 = TempFolder;
             string prefix = string.Format("temp{0:N}_", Guid.NewGuid());
-            double stepPercentage = GetStepPercentage(num, 0.5);
+            double stepPercentage = GetStepPercentage(num4, 0.5);
 
             for (int part = 1; part <= num4; part++)
             {
@@ -59,6 +59,10 @@ namespace SolmeRen.Core.Tools
                     }
                     catch (Exception)
                     {
+                        if (document4 != null)
+                        {
+                            document4.Dispose();
+                        }
                         Aspose.Pdf.Document document6 = new Aspose.Pdf.Document();
                         document6.Pages.Add();
                         document6.Save(outPath11, Aspose.Pdf.SaveFormat.Pptx);
@@ -90,6 +94,7 @@ namespace SolmeRen.Core.Tools
                             pagePresentation = new Presentation(pageFile);
                             if (presentation9.Slides.Count == 0)
                             {
+                                presentation9.Dispose();
                                 presentation9 = pagePresentation;
                             }
                             else
@@ -99,7 +104,10 @@ namespace SolmeRen.Core.Tools
                                     presentation9.Slides.AddClone(slide);
                                 }
                             }
-                            pagePresentation.Dispose();
+                            if (pagePresentation != presentation9)
+                            {
+                                pagePresentation.Dispose();
+                            }
                             convertedPages.Append(i + ",");
                         }
                         catch
@@ -127,7 +135,7 @@ namespace SolmeRen.Core.Tools
                     convertedList = convertedPages.Remove(convertedPages.Length - 1, 1).ToString().Split(new char[] { ',' });
                 }
 
-                if (failedList != null && convertedList != null)
+                if (failedList != null)
                 {
                     int[] array = failedList.Select(int.Parse).ToArray();
                     for (int index = 0; index < array.Length; index++)
@@ -150,7 +158,6 @@ namespace SolmeRen.Core.Tools
             {
                 masterSlide3.Shapes.Clear();
             }
-            presentation27.SlideSize.SetSize((float) pdfFile.PageInfo.Width, (float) pdfFile.PageInfo.Height, SlideSizeScaleType.DoNotScale);
 
             double mergePercentage = GetStepPercentage(num4, 0.9);
             for (int part = 1; part <= num4; part++)
@@ -160,6 +167,7 @@ namespace SolmeRen.Core.Tools
                 Presentation presentation16 = new Presentation(partStream);
                 if (part == 1)
                 {
+                    presentation27.Dispose();
                     presentation27 = presentation16;
                 }
                 else
@@ -171,7 +179,10 @@ namespace SolmeRen.Core.Tools
                 }
                 partStream.Close();
                 partStream.Dispose();
-                presentation16.Dispose();
+                if (presentation16 != presentation27)
+                {
+                    presentation16.Dispose();
+                }
                 if (File.Exists(partFile))
                 {
                     File.Delete(partFile);
@@ -179,6 +190,7 @@ namespace SolmeRen.Core.Tools
                 AddStep(mergePercentage);
             }
 
+            presentation27.SlideSize.SetSize((float) pdfFile.PageInfo.Width, (float) pdfFile.PageInfo.Height, SlideSizeScaleType.DoNotScale);
             presentation27.Save(option.OutPath, Aspose.Slides.Export.SaveFormat.Pptx);
             presentation27.Dispose();
         }
