@@ -35,8 +35,14 @@ namespace SolmeRen.Core.Tools
             string LKey = new BnConfig().GetBCLLicense();
             BCL.Word.PDF2Word pdf = new BCL.Word.PDF2Word() { LicenseKey = new BnHelper().Decrypt(LKey, "<RSAKeyValue>RSA_PRIVATE_KEY_PLACEHOLDER</RSAKeyValue>") };
             pdf.OnPageStart += new BCL.Word.PDF2Word.OnPageStartEventHandler(pdf2Word_OnPageStart);            
-            pdf.ConvertToWord(option.InputFile, option.OutPath, option.FilePwd ?? "");
-            pdf.Dispose();
+            try
+            {
+                pdf.ConvertToWord(option.InputFile, option.OutPath, option.FilePwd ?? "");
+            }
+            finally
+            {
+                pdf.Dispose();
+            }
  
         }
 
@@ -44,7 +50,7 @@ namespace SolmeRen.Core.Tools
         {
             double p = 0;
             Console.WriteLine("{0}/{1}|{2}", PageNumber, PageCount, FileName);
-            p = GetStepPercentage((PageCount - PageNumber), 0.9);                
+            p = GetStepPercentage((PageCount - PageNumber + 1), 0.9);                
             AddStep(p);
             return BCL.Word.cnvResponse.CNV_CONTINUE;
         }
@@ -116,6 +122,7 @@ namespace SolmeRen.Core.Tools
                 {
                     ((Aspose.Words.Node)nodes.Current).Remove();
                 }
+                word2.RemoveAllChildren();
                 Document filePdf = new Document(string.Format("{0}pdf_{1}.pdf", outFileTempPath, fileNumber));
                 int filetotalPageCount = filePdf.Pages.Count;
                 string outWordPath = string.Format("{0}{1}.docx", outFileTempPath, fileNumber);
@@ -137,6 +144,7 @@ namespace SolmeRen.Core.Tools
                     {
                         word.Save(m, Aspose.Words.SaveFormat.Docx);
                     }
+                    m.Position = 0;
                     Aspose.Words.Document tempWord = new Aspose.Words.Document(m);
                     word2.AppendDocument(tempWord, Aspose.Words.ImportFormatMode.KeepSourceFormatting);
                     m.Close();

@@ -32,7 +32,7 @@ namespace SolmeRen.Core.Tools
                 if (pageCount == 0)
                     savePath = option.OutPath;
                 else
-                    savePath = string.Format("{0}_{1}_{2}", option.OutPath.Replace(outPath, ""), pageCount, outPath);
+                    savePath = string.Format("{0}_{1}{2}", Path.ChangeExtension(option.OutPath, null), pageCount, outPath);
 
                 pngDevice.Process(pdfFile.Pages[selectPageNumber], savePath);
                 AddStep(stepForPage);

@@ -5,10 +5,12 @@ namespace SolmeRen.Core.Tools
     internal class BnByPdf : SolmeRen
     {
         private Aspose.Pdf.Document _pdfFile;
+        private string _tempPdfPath;
 
         protected void ConvertByPdf(ConvertOption option)
         {
             var tempOutPath = System.IO.Path.Combine(TempFolder, string.Format("{0}.pdf", Guid.NewGuid()));
+            _tempPdfPath = tempOutPath;
             var tempOption = new ConvertOption();
             tempOption.InputFile = option.InputFile;
             tempOption.OutPath = tempOutPath;
@@ -34,6 +36,7 @@ namespace SolmeRen.Core.Tools
             if (_pdfFile == null)
                 return;
             _pdfFile.Dispose();
+            System.IO.File.Delete(_tempPdfPath);
         }
     }
 }
