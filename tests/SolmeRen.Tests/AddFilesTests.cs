@@ -35,6 +35,11 @@ namespace SolmeRen.Tests
             vm.RemoveFile(pdf);
             Assert.Empty(vm.CurrentFiles);
             Assert.True(vm.ShowDragContainer);
+
+            vm.SelectedFunction = vm.AllConvertFuns[1].SubFuncs.First(x => x.Key == "2-04");
+            vm.OpenFile();
+            var patterns = files.Filter.Split('|')[1].Split(';').Select(x => x.Trim());
+            Assert.Equal(new[] { "*.jpg", "*.jpeg", "*.jpe", "*.gif", "*.png", "*.bmp", "*.tif", "*.tiff" }, patterns);
         }
     }
 }

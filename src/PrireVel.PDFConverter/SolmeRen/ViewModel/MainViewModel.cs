@@ -49,13 +49,13 @@ namespace SolmeRen.ViewModel
               var  r=   v.OrderByDescending(x => x.created).FirstOrDefault();
 
                 BnLogger.LogLevel = r.LogLevel;
-               if(string.Compare(version,r.LatestVersion)>=0)
+               if(new Version(version).CompareTo(new Version(r.LatestVersion))>=0)
                 {
                     return;//latest
                 }
                var required= string.Compare(version, r.RequiredVersion) > 0;
 
-                if (string.Compare(version, r.IgnorVersion) <= 0)
+                if (new Version(version).CompareTo(new Version(r.IgnorVersion)) <= 0)
                     return;
 
                 var cmdOk = new UICommand()
@@ -317,7 +317,7 @@ namespace SolmeRen.ViewModel
             else if (SelectedFunction.Key.Equals("2-04"))
             {
 
-                OpenFileDialogService.Filter = "Image files (jpg, jpeg, jpe, gif, png,bmp,tif,tiff) | *.jpg; *.jpeg; *.jpe; *.gif; *.png,*.bmp,*.tif,*.tiff";
+                OpenFileDialogService.Filter = "Image files (jpg, jpeg, jpe, gif, png,bmp,tif,tiff) | *.jpg; *.jpeg; *.jpe; *.gif; *.png;*.bmp;*.tif;*.tiff";
             }
             else if (SelectedFunction.Key.Equals("2-05"))
             {
@@ -671,7 +671,7 @@ namespace SolmeRen.ViewModel
                 foreach (var f in ipf.InputFiles)
                 {
                     InputModel f1 = f;
-                    processingCount++;
+                    System.Threading.Interlocked.Increment(ref processingCount);
                     ConvertOption option = new ConvertOption();
 
                     string dirName = Path.GetDirectoryName(f1.FileName);
@@ -714,7 +714,7 @@ namespace SolmeRen.ViewModel
                     inputFile.Status = s;
 
                     if (!(s < 100 && s >= 0))
-                        this.processingCount--;
+                        System.Threading.Interlocked.Decrement(ref this.processingCount);
                     if (this.processingCount <= 0)
                         this.IsProcessing = false;
 
@@ -762,7 +762,7 @@ namespace SolmeRen.ViewModel
         }
         public void DropFile(object sender, System.Windows.DragEventArgs e)
         {
-             var files = ((string[])e.Data.GetData(System.Windows.DataFormats.FileDrop)).ToList();
+             var files = ((string[])e.Data.GetData(System.Windows.DataFormats.FileDrop) ?? new string[0]).ToList();
              var valideFiles = files.Where(x => IsValidFileNameWithExt(x)).ToList();
             AddFiles(valideFiles);
 
