@@ -18,6 +18,7 @@ namespace SolmeRen.Core
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Merge(MergeOptions o)
         {
+            var sources = new List<Document>();
             try
             {
                 OnProcessUpdatedEvent(20);
@@ -30,6 +31,7 @@ namespace SolmeRen.Core
                     try
                     {
                         var tmp = new Document(f.Input, f.Pwd);
+                        sources.Add(tmp);
                         List<int> ls = SolmeRen.Core.Tools.SolmeRen.GetSelectedPageNumbers(
                             f.PageRange,
                             tmp.Pages.Count);
@@ -63,53 +65,67 @@ namespace SolmeRen.Core
                 OnProcessUpdatedEvent(-1);
                 _bnLogger.Err(ex.ToString());
             }
+            finally
+            {
+                sources.ForEach(x => x.Dispose());
+            }
         }
 
         /// <summary>Convert pictures to PDF</summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ImageToPdf(MergeOptions o)
         {
-            var document = new Document();
-            var files = o.InputFiles.Select(x => x.Input).ToArray();
-            int count = 0;
-            var ms = new MemoryStream();
-
-            for (var i = 0; i < files.Length; i++)
+            try
             {
-                var tmpPage = document.Pages.Add();
-                var fs = new FileStream(files[i], FileMode.Open, FileAccess.Read);
-                var buffer = new byte[fs.Length];
-                fs.Read(buffer, 0, int.Parse(fs.Length.ToString()));
-                ms = new MemoryStream(buffer);
-                var img = new System.Drawing.Bitmap(fs);
-                fs.Flush();
-                fs.Close();
-                fs.Dispose();
-                tmpPage.PageInfo.Margin.Bottom = 0;
-                tmpPage.PageInfo.Margin.Top = 0;
-                tmpPage.PageInfo.Margin.Left = 0;
-                tmpPage.PageInfo.Margin.Right = 0;
-                tmpPage.SetPageSize(img.Width, img.Height);
-                tmpPage.CropBox = new Rectangle(0, 0, img.Width, img.Height);
-                var imgOLE = new Aspose.Pdf.Image();
-                tmpPage.Paragraphs.Add(imgOLE);
-                imgOLE.ImageStream = ms;
-                tmpPage.FreeMemory();
-                count++;
-            }
+                var document = new Document();
+                var files = o.InputFiles.Select(x => x.Input).ToArray();
+                int count = 0;
+                var ms = new MemoryStream();
 
-            if (count > 0)
+                for (var i = 0; i < files.Length; i++)
+                {
+                    var tmpPage = document.Pages.Add();
+                    var fs = new FileStream(files[i], FileMode.Open, FileAccess.Read);
+                    var buffer = new byte[fs.Length];
+                    fs.Read(buffer, 0, int.Parse(fs.Length.ToString()));
+                    ms = new MemoryStream(buffer);
+                    fs.Position = 0;
+                    var img = new System.Drawing.Bitmap(fs);
+                    fs.Flush();
+                    fs.Close();
+                    fs.Dispose();
+                    tmpPage.PageInfo.Margin.Bottom = 0;
+                    tmpPage.PageInfo.Margin.Top = 0;
+                    tmpPage.PageInfo.Margin.Left = 0;
+                    tmpPage.PageInfo.Margin.Right = 0;
+                    tmpPage.SetPageSize(img.Width, img.Height);
+                    tmpPage.CropBox = new Rectangle(0, 0, img.Width, img.Height);
+                    img.Dispose();
+                    var imgOLE = new Aspose.Pdf.Image();
+                    tmpPage.Paragraphs.Add(imgOLE);
+                    imgOLE.ImageStream = ms;
+                    tmpPage.FreeMemory();
+                    count++;
+                }
+
+                if (count > 0)
+                {
+                    document.Save(o.OutPath);
+                    ms.Close();
+                    ms.Dispose();
+                    document.FreeMemory();
+                    document.Dispose();
+                    OnProcessUpdatedEvent(100);
+                    return;
+                }
+
+                OnProcessUpdatedEvent(-1);
+            }
+            catch (Exception ex)
             {
-                document.Save(o.OutPath);
-                ms.Close();
-                ms.Dispose();
-                document.FreeMemory();
-                document.Dispose();
-                OnProcessUpdatedEvent(100);
-                return;
+                OnProcessUpdatedEvent(-1);
+                _bnLogger.Err(ex.ToString());
             }
-
-            OnProcessUpdatedEvent(-1);
         }
     }
 }

@@ -143,6 +143,11 @@ namespace SolmeRen.Tests
                 Assert.Equal(new[] { "40x30", "20x50" }, pdf.GetPages().Select(p => p.Width + "x" + p.Height));
                 Assert.All(pdf.GetPages(), p => Assert.Single(p.GetImages()));
             }
+
+            // a damaged picture fails the job rather than leaving it running
+            var broken = Path.Combine(dir, "c.jpg");
+            File.WriteAllBytes(broken, Inputs.Picture(20, 50, ImageFormat.Jpeg).Take(20).ToArray());
+            Assert.Equal(-1, Inputs.Run("2-04", new[] { png, broken }).CurrentFiles[0].Status);
         }
     }
 }
