@@ -8,13 +8,15 @@ namespace SolmeRen.Core.Tools
     {
         public override void Convert(Entity.ConvertOption o)
         {
+            Document tmp = null;
+            Document document = null;
             try
             {
                 OnProcessUpdatedEvent(20);
                 string inputFile = o.InputFile;
                 string destPath = o.OutPath;
-                var tmp = new Document(inputFile, string.IsNullOrEmpty(o.FilePwd) ? "" : o.FilePwd);
-                var document = new Document();
+                tmp = new Document(inputFile, string.IsNullOrEmpty(o.FilePwd) ? "" : o.FilePwd);
+                document = new Document();
                 var pages = tmp.Pages.Count;
                 List<int> selectedPageNumbers = GetSelectedPageNumbers(o.PageRange, pages);
 
@@ -53,6 +55,17 @@ namespace SolmeRen.Core.Tools
             {
                 OnProcessUpdatedEvent(-1);
                 _bnLogger.Err(e.ToString());
+            }
+            finally
+            {
+                if (document != null)
+                {
+                    document.Dispose();
+                }
+                if (tmp != null && tmp != document)
+                {
+                    tmp.Dispose();
+                }
             }
         }
     }

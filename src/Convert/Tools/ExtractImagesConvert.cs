@@ -11,10 +11,11 @@ namespace SolmeRen.Core.Tools
         public override void Convert(Entity.ConvertOption o)
         {
             OnProcessUpdatedEvent(20);
+            Document document = null;
             try
             {
                 var inputFile = o.InputFile;
-                var document = new Document(inputFile, string.IsNullOrEmpty(o.FilePwd) ? "" : o.FilePwd);
+                document = new Document(inputFile, string.IsNullOrEmpty(o.FilePwd) ? "" : o.FilePwd);
                 var destPath = o.OutPath;
                 if (!Directory.Exists(destPath))
                     Directory.CreateDirectory(destPath);
@@ -37,6 +38,7 @@ namespace SolmeRen.Core.Tools
                             var imageStream = images[J];
                             var nImgFile = new MemoryStream();
                             imageStream.Save(nImgFile, ImageFormat.Jpeg);
+                            nImgFile.Position = 0;
                             var pbi = Image.FromStream(nImgFile);
 
                             var s = Path.Combine(destPath, string.Format("{0}_{1}", num, J));
@@ -64,6 +66,8 @@ namespace SolmeRen.Core.Tools
                                     pbi.Save(s + ".jpg", ImageFormat.Jpeg);
                                     break;
                             }
+                            pbi.Dispose();
+                            nImgFile.Dispose();
                         }
                         catch (Exception e)
                         {
@@ -83,6 +87,13 @@ namespace SolmeRen.Core.Tools
             {
                 OnProcessUpdatedEvent(-1);
                 _bnLogger.Err(ex.ToString());
+            }
+            finally
+            {
+                if (document != null)
+                {
+                    document.Dispose();
+                }
             }
         }
     }

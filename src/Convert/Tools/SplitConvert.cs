@@ -7,14 +7,16 @@ namespace SolmeRen.Core.Tools
     {
         public override void Convert(Entity.ConvertOption o)
         {
+            Document document = null;
+            Document tmp = null;
             try
             {
                 OnProcessUpdatedEvent(20);
-                var document = new Document();
-                var tmp = new Document(o.InputFile, o.FilePwd);
+                document = new Document();
+                tmp = new Document(o.InputFile, o.FilePwd);
                 var selectedPageNumbers = GetSelectedPageNumbers(o.PageRange, tmp.Pages.Count);
                 var init = (double) 20;
-                var step = (100 - init - 10)/(tmp.Pages.Count*1.0);
+                var step = (100 - init - 10)/(selectedPageNumbers.Count*1.0);
 
                 selectedPageNumbers.ForEach(x =>
                 {
@@ -36,6 +38,17 @@ namespace SolmeRen.Core.Tools
             {
                 OnProcessUpdatedEvent(-1);
                 _bnLogger.Err(e.ToString());
+            }
+            finally
+            {
+                if (document != null)
+                {
+                    document.Dispose();
+                }
+                if (tmp != null)
+                {
+                    tmp.Dispose();
+                }
             }
         }
     }
