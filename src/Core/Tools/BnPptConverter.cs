@@ -33,78 +33,77 @@ namespace SolmeRen.Core.Tools
         protected override void ConvertFromPdf(Aspose.Pdf.Document pdfFile, ConvertOption option)
         {
             base.ConvertFromPdf(pdfFile, option);
-            int num = 30;
-            var list = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
-            int num4 = (int) Math.Ceiling(list.Count / (double) num);
-            string tempdir3 = TempFolder;
+            int pageLimit = 30;
+            var pageNumbers = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
+            int partCount = (int) Math.Ceiling(pageNumbers.Count / (double) pageLimit);
             string prefix = string.Format("temp{0:N}_", Guid.NewGuid());
-            double stepPercentage = GetStepPercentage(num4, 0.5);
+            double stepPercentage = GetStepPercentage(partCount, 0.5);
 
-            for (int part = 1; part <= num4; part++)
+            for (int part = 1; part <= partCount; part++)
             {
-                int num15 = (part - 1) * num;
-                int num16 = (part * num <= list.Count) ? (part * num) : list.Count;
+                int partStart = (part - 1) * pageLimit;
+                int partEnd = (part * pageLimit <= pageNumbers.Count) ? (part * pageLimit) : pageNumbers.Count;
 
-                for (int i = num15; i < num16; i++)
+                for (int i = partStart; i < partEnd; i++)
                 {
-                    string outPath11 = Path.Combine(tempdir3, string.Format("{0}p{1}.pptx", prefix, i));
-                    Aspose.Pdf.Document document4 = null;
+                    string pageFile = Path.Combine(TempFolder, string.Format("{0}p{1}.pptx", prefix, i));
+                    Aspose.Pdf.Document pageDocument = null;
                     try
                     {
-                        document4 = new Aspose.Pdf.Document();
-                        document4.Pages.Add(pdfFile.Pages[list[i]]);
-                        document4.Save(outPath11, Aspose.Pdf.SaveFormat.Pptx);
-                        document4.FreeMemory();
-                        document4.Dispose();
+                        pageDocument = new Aspose.Pdf.Document();
+                        pageDocument.Pages.Add(pdfFile.Pages[pageNumbers[i]]);
+                        pageDocument.Save(pageFile, Aspose.Pdf.SaveFormat.Pptx);
+                        pageDocument.FreeMemory();
+                        pageDocument.Dispose();
                     }
                     catch (Exception)
                     {
-                        if (document4 != null)
+                        if (pageDocument != null)
                         {
-                            document4.Dispose();
+                            pageDocument.Dispose();
                         }
-                        Aspose.Pdf.Document document6 = new Aspose.Pdf.Document();
-                        document6.Pages.Add();
-                        document6.Save(outPath11, Aspose.Pdf.SaveFormat.Pptx);
-                        document6.FreeMemory();
-                        document6.Dispose();
+                        Aspose.Pdf.Document emptyDocument = new Aspose.Pdf.Document();
+                        emptyDocument.Pages.Add();
+                        emptyDocument.Save(pageFile, Aspose.Pdf.SaveFormat.Pptx);
+                        emptyDocument.FreeMemory();
+                        emptyDocument.Dispose();
                     }
                 }
 
                 StringBuilder failedPages = new StringBuilder();
                 StringBuilder convertedPages = new StringBuilder();
-                Presentation presentation9 = new Presentation();
-                if (presentation9.Slides.Count > 0)
+                Presentation partPresentation = new Presentation();
+                if (partPresentation.Slides.Count > 0)
                 {
-                    presentation9.Slides.RemoveAt(0);
+                    partPresentation.Slides.RemoveAt(0);
                 }
-                foreach (IMasterSlide masterSlide in presentation9.Masters)
+                foreach (IMasterSlide masterSlide in partPresentation.Masters)
                 {
                     masterSlide.Shapes.Clear();
                 }
 
-                for (int i = num15; i < num16; i++)
+                for (int i = partStart; i < partEnd; i++)
                 {
-                    string pageFile = Path.Combine(tempdir3, string.Format("{0}p{1}.pptx", prefix, i));
+                    string pageFile = Path.Combine(TempFolder, string.Format("{0}p{1}.pptx", prefix, i));
                     Presentation pagePresentation = null;
                     try
                     {
                         try
                         {
                             pagePresentation = new Presentation(pageFile);
-                            if (presentation9.Slides.Count == 0)
+                            if (partPresentation.Slides.Count == 0)
                             {
-                                presentation9.Dispose();
-                                presentation9 = pagePresentation;
+                                partPresentation.Dispose();
+                                partPresentation = pagePresentation;
                             }
                             else
                             {
                                 foreach (ISlide slide in pagePresentation.Slides)
                                 {
-                                    presentation9.Slides.AddClone(slide);
+                                    partPresentation.Slides.AddClone(slide);
                                 }
                             }
-                            if (pagePresentation != presentation9)
+                            if (pagePresentation != partPresentation)
                             {
                                 pagePresentation.Dispose();
                             }
@@ -140,48 +139,48 @@ namespace SolmeRen.Core.Tools
                     int[] array = failedList.Select(int.Parse).ToArray();
                     for (int index = 0; index < array.Length; index++)
                     {
-                        presentation9.Slides.InsertEmptySlide(array[index] % num, presentation9.LayoutSlides[0]);
+                        partPresentation.Slides.InsertEmptySlide(array[index] % pageLimit, partPresentation.LayoutSlides[0]);
                     }
                 }
 
-                presentation9.Save(Path.Combine(tempdir3, string.Format("{0}{1}.pptx", prefix, part)), Aspose.Slides.Export.SaveFormat.Pptx);
-                presentation9.Dispose();
+                partPresentation.Save(Path.Combine(TempFolder, string.Format("{0}{1}.pptx", prefix, part)), Aspose.Slides.Export.SaveFormat.Pptx);
+                partPresentation.Dispose();
                 AddStep(stepPercentage);
             }
 
-            Presentation presentation27 = new Presentation();
-            if (presentation27.Slides.Count > 0)
+            Presentation resultPresentation = new Presentation();
+            if (resultPresentation.Slides.Count > 0)
             {
-                presentation27.Slides.RemoveAt(0);
+                resultPresentation.Slides.RemoveAt(0);
             }
-            foreach (IMasterSlide masterSlide3 in presentation27.Masters)
+            foreach (IMasterSlide masterSlide in resultPresentation.Masters)
             {
-                masterSlide3.Shapes.Clear();
+                masterSlide.Shapes.Clear();
             }
 
-            double mergePercentage = GetStepPercentage(num4, 0.9);
-            for (int part = 1; part <= num4; part++)
+            double mergePercentage = GetStepPercentage(partCount, 0.9);
+            for (int part = 1; part <= partCount; part++)
             {
-                string partFile = Path.Combine(tempdir3, string.Format("{0}{1}.pptx", prefix, part));
+                string partFile = Path.Combine(TempFolder, string.Format("{0}{1}.pptx", prefix, part));
                 FileStream partStream = new FileStream(partFile, FileMode.Open, FileAccess.Read);
-                Presentation presentation16 = new Presentation(partStream);
+                Presentation partPresentation = new Presentation(partStream);
                 if (part == 1)
                 {
-                    presentation27.Dispose();
-                    presentation27 = presentation16;
+                    resultPresentation.Dispose();
+                    resultPresentation = partPresentation;
                 }
                 else
                 {
-                    foreach (ISlide slide8 in presentation16.Slides)
+                    foreach (ISlide slide in partPresentation.Slides)
                     {
-                        presentation27.Slides.AddClone(slide8);
+                        resultPresentation.Slides.AddClone(slide);
                     }
                 }
                 partStream.Close();
                 partStream.Dispose();
-                if (presentation16 != presentation27)
+                if (partPresentation != resultPresentation)
                 {
-                    presentation16.Dispose();
+                    partPresentation.Dispose();
                 }
                 if (File.Exists(partFile))
                 {
@@ -190,9 +189,9 @@ namespace SolmeRen.Core.Tools
                 AddStep(mergePercentage);
             }
 
-            presentation27.SlideSize.SetSize((float) pdfFile.PageInfo.Width, (float) pdfFile.PageInfo.Height, SlideSizeScaleType.DoNotScale);
-            presentation27.Save(option.OutPath, Aspose.Slides.Export.SaveFormat.Pptx);
-            presentation27.Dispose();
+            resultPresentation.SlideSize.SetSize((float) pdfFile.PageInfo.Width, (float) pdfFile.PageInfo.Height, SlideSizeScaleType.DoNotScale);
+            resultPresentation.Save(option.OutPath, Aspose.Slides.Export.SaveFormat.Pptx);
+            resultPresentation.Dispose();
         }
     }
 }
