@@ -29,49 +29,49 @@ namespace SolmeRen.Core.Tools
             };
             List<int> pageNumbers = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
             int pageLimit = 50;
-            int num = (int)Math.Ceiling((double)pageNumbers.Count / (double)pageLimit);
-            if (num == 0)
+            int partCount = (int)Math.Ceiling(pageNumbers.Count / (double)pageLimit);
+            if (partCount == 0)
             {
-                num = 1;
+                partCount = 1;
             }
-            string str = string.Format("temp{0:N}_", Guid.NewGuid());
+            string prefix = string.Format("temp{0:N}_", Guid.NewGuid());
             if (!Directory.Exists(this.TempFolder))
             {
                 Directory.CreateDirectory(this.TempFolder);
             }
-            double stepPercentage = GetStepPercentage(num, 0.5);
-            for (int i = 1; i <= num; i++)
+            double stepPercentage = GetStepPercentage(partCount, 0.5);
+            for (int i = 1; i <= partCount; i++)
             {
                 Aspose.Cells.Workbook excelFile = new Aspose.Cells.Workbook();
                 excelFile.Worksheets.Clear();
 
-                FileStream stream = new FileStream(Path.Combine(this.TempFolder, string.Format("{0}{1}.xls", str, i)), FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                int index = (i - 1) * pageLimit;
-                int num5 = (i * pageLimit) > pageNumbers.Count ? pageNumbers.Count : (i * pageLimit);
-                if (num5 == 0)
+                FileStream stream = new FileStream(Path.Combine(this.TempFolder, string.Format("{0}{1}.xls", prefix, i)), FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                int partStart = (i - 1) * pageLimit;
+                int partEnd = (i * pageLimit) > pageNumbers.Count ? pageNumbers.Count : (i * pageLimit);
+                if (partEnd == 0)
                 {
-                    num5 = 1;
+                    partEnd = 1;
                 }
-                for (int j = index; j < num5; j++)
+                for (int j = partStart; j < partEnd; j++)
                 {
                     Aspose.Pdf.Document pdfDoc = new Aspose.Pdf.Document();
-                    MemoryStream hdtmMstream = new MemoryStream();
+                    MemoryStream pageStream = new MemoryStream();
                     try
                     {
                         Aspose.Pdf.Page page = pdfFile.Pages[pageNumbers[j]];
                         pdfDoc.Pages.Add(page);
-                        pdfDoc.Save(hdtmMstream, excelSaveOption);
-                        hdtmMstream.Position = 0;
-                        Aspose.Cells.Workbook hdtmExcelFile = new Aspose.Cells.Workbook(hdtmMstream);
+                        pdfDoc.Save(pageStream, excelSaveOption);
+                        pageStream.Position = 0;
+                        Aspose.Cells.Workbook pageWorkbook = new Aspose.Cells.Workbook(pageStream);
                         excelFile.Worksheets.Add(pageNumbers[j].ToString());
-                        excelFile.Worksheets[j - index].Copy(hdtmExcelFile.Worksheets[0]);
-                        hdtmExcelFile.Dispose();
+                        excelFile.Worksheets[j - partStart].Copy(pageWorkbook.Worksheets[0]);
+                        pageWorkbook.Dispose();
                         page.FreeMemory();
                         page.Dispose();
                     }
                     catch (Exception)
                     {
-                        if (excelFile.Worksheets.Count < j - index + 1)
+                        if (excelFile.Worksheets.Count < j - partStart + 1)
                         {
                             excelFile.Worksheets.Add(j < pageNumbers.Count ? pageNumbers[j].ToString() : "Sheet1");
                         }
@@ -81,8 +81,8 @@ namespace SolmeRen.Core.Tools
                         pdfDoc.FreeMemory();
                         pdfDoc.Dispose();
                     }
-                    hdtmMstream.Close();
-                    hdtmMstream.Dispose();
+                    pageStream.Close();
+                    pageStream.Dispose();
                 }
                 try
                 {
@@ -98,10 +98,10 @@ namespace SolmeRen.Core.Tools
 
             Aspose.Cells.Workbook resultFile = new Aspose.Cells.Workbook();
             resultFile.Worksheets.Clear();
-            double mergePercentage = GetStepPercentage(num, 0.9);
-            for (int i = 1; i <= num; i++)
+            double mergePercentage = GetStepPercentage(partCount, 0.9);
+            for (int i = 1; i <= partCount; i++)
             {
-                string path = Path.Combine(this.TempFolder, string.Format("{0}{1}.xls", str, i));
+                string path = Path.Combine(this.TempFolder, string.Format("{0}{1}.xls", prefix, i));
                 FileStream partStream = new FileStream(path, FileMode.Open, FileAccess.Read);
                 Aspose.Cells.Workbook workbook = new Aspose.Cells.Workbook(partStream);
                 for (int n = 0; n < workbook.Worksheets.Count; n++)
