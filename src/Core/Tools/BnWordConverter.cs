@@ -48,9 +48,8 @@ namespace SolmeRen.Core.Tools
 
         private BCL.Word.cnvResponse pdf2Word_OnPageStart(int PageNumber, int PageCount, string FileName)
         {
-            double p = 0;
             Console.WriteLine("{0}/{1}|{2}", PageNumber, PageCount, FileName);
-            p = GetStepPercentage((PageCount - PageNumber + 1), 0.9);                
+            double p = GetStepPercentage((PageCount - PageNumber + 1), 0.9);                
             AddStep(p);
             return BCL.Word.cnvResponse.CNV_CONTINUE;
         }
@@ -71,7 +70,7 @@ namespace SolmeRen.Core.Tools
             docSaveOption.ImageResolutionY = 300;
             List<int> pageNumbers = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
 
-            Aspose.Words.Document word = new Aspose.Words.Document();
+            Aspose.Words.Document emptyWord = new Aspose.Words.Document();
             int maxPerFile = 50;
             int pdfTotalPage = pageNumbers.Count;
             int fileTotalCount = (int)Math.Ceiling((double)pdfTotalPage / maxPerFile);
@@ -88,7 +87,7 @@ namespace SolmeRen.Core.Tools
             #region 按每50页拆分PDF文档
             while (index < fileTotalCount)
             {
-                Document pdfFile1 = new Document();
+                Document partPdf = new Document();
                 int startIndex = index * maxPerFile;//每个文件的起始页
                 int forMax = (index + 1) * maxPerFile <= pdfTotalPage ? (index + 1) * maxPerFile : pdfTotalPage;//循环的最大值
                 for (int i = startIndex; i < forMax; i++)
@@ -96,7 +95,7 @@ namespace SolmeRen.Core.Tools
                     try
                     {
                         Page p = pdfFile.Pages[pageNumbers[i]];
-                        pdfFile1.Pages.Add(p);
+                        partPdf.Pages.Add(p);
                         p.FreeMemory();
                         p.Dispose();
                     }
@@ -105,24 +104,24 @@ namespace SolmeRen.Core.Tools
                         //不合法的页码不加入
                     }
                 }
-                pdfFile1.Save(string.Format("{0}pdf_{1}.pdf", outFileTempPath, fileNumber));
-                pdfFile1.FreeMemory();
-                pdfFile1.Dispose();
+                partPdf.Save(string.Format("{0}pdf_{1}.pdf", outFileTempPath, fileNumber));
+                partPdf.FreeMemory();
+                partPdf.Dispose();
                 AddStep(step1Percentage);
                 fileNumber++; index++;
             }
             #endregion
             fileNumber = 1;
-            Aspose.Words.Document word2 = new Aspose.Words.Document();
+            Aspose.Words.Document partWord = new Aspose.Words.Document();
             #region 第二个循环的作用是将拆分出来的PDF文件转换为Word
             while (fileNumber <= fileTotalCount)
             {
-                var nodes = word2.ChildNodes.GetEnumerator();
+                var nodes = partWord.ChildNodes.GetEnumerator();
                 while (nodes.MoveNext())
                 {
                     ((Aspose.Words.Node)nodes.Current).Remove();
                 }
-                word2.RemoveAllChildren();
+                partWord.RemoveAllChildren();
                 Document filePdf = new Document(string.Format("{0}pdf_{1}.pdf", outFileTempPath, fileNumber));
                 int filetotalPageCount = filePdf.Pages.Count;
                 string outWordPath = string.Format("{0}{1}.docx", outFileTempPath, fileNumber);
@@ -134,24 +133,24 @@ namespace SolmeRen.Core.Tools
                     pagePdf.Pages.Delete();
                     Page p = filePdf.Pages[i];
                     pagePdf.Pages.Add(p);
-                    System.IO.MemoryStream m = new System.IO.MemoryStream(1024 * 1024 * 8);
+                    System.IO.MemoryStream pageStream = new System.IO.MemoryStream(1024 * 1024 * 8);
                     try
                     {
-                        pagePdf.Save(m, docSaveOption);
+                        pagePdf.Save(pageStream, docSaveOption);
                         pagePdf.FreeMemory();
                     }
                     catch
                     {
-                        word.Save(m, Aspose.Words.SaveFormat.Docx);
+                        emptyWord.Save(pageStream, Aspose.Words.SaveFormat.Docx);
                     }
-                    m.Position = 0;
-                    Aspose.Words.Document tempWord = new Aspose.Words.Document(m);
-                    word2.AppendDocument(tempWord, Aspose.Words.ImportFormatMode.KeepSourceFormatting);
-                    m.Close();
-                    m.Dispose();
+                    pageStream.Position = 0;
+                    Aspose.Words.Document tempWord = new Aspose.Words.Document(pageStream);
+                    partWord.AppendDocument(tempWord, Aspose.Words.ImportFormatMode.KeepSourceFormatting);
+                    pageStream.Close();
+                    pageStream.Dispose();
                     p.FreeMemory();
                 }
-                word2.Save(fs, Aspose.Words.SaveFormat.Docx);
+                partWord.Save(fs, Aspose.Words.SaveFormat.Docx);
                 fs.Flush();
                 fs.Close();
                 fs.Dispose();
@@ -180,8 +179,8 @@ namespace SolmeRen.Core.Tools
                 string inWordPath = string.Format("{0}{1}.docx", outFileTempPath, fileNumber);
                 string inPdfPath = string.Format("{0}pdf_{1}.pdf", outFileTempPath, fileNumber);
                 FileStream fs = new FileStream(inWordPath, FileMode.Open, FileAccess.Read);
-                Aspose.Words.Document wordtemp = new Aspose.Words.Document(fs);
-                resultWord.AppendDocument(wordtemp, Aspose.Words.ImportFormatMode.KeepSourceFormatting);
+                Aspose.Words.Document savedPartWord = new Aspose.Words.Document(fs);
+                resultWord.AppendDocument(savedPartWord, Aspose.Words.ImportFormatMode.KeepSourceFormatting);
                 fs.Close();
                 fs.Dispose();
                 //删除中间文件
