@@ -33,79 +33,73 @@ namespace SolmeRen.Core
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static SolmeRen.Core.Tools.SolmeRen Get(SolmeRen.Core.Entity.ConvertOption o) {
-            string c = null;
-            SolmeRen.Core.Tools.SolmeRen e;
+            SolmeRen.Core.Tools.SolmeRen converter;
 
-             var extension = (String) Path.GetExtension(o.OutPath);
-             c = extension;
-             if (c == null) {
+             var extension = Path.GetExtension(o.OutPath);
+             if (extension == null) {
                 return null;
              }
 
-             e = null;
-             bool addSecurity = o.action.StartsWith("3-");
+             converter = null;
+             bool isPdfTool = o.action.StartsWith("3-");
 
-             if (!addSecurity) {
-                string text = c.ToLower();
-
-                switch (text) {
+             if (!isPdfTool) {
+                switch (extension.ToLower()) {
                     case ".ppt":
                     case ".pptx":
-                        e = new BnPptConverter();
+                        converter = new BnPptConverter();
                         break;
                     case ".pdf":
-                        e = new BnPdfConverter();
+                        converter = new BnPdfConverter();
                         break;
                     case ".doc":
                     case ".docx":
-                        e = new BnWordConverter();
+                        converter = new BnWordConverter();
                         break;
                     case ".xls":
                     case ".xlsx":
-                        e = new BnExcelConverter();
+                        converter = new BnExcelConverter();
                         break;
                     case ".html":
-                        e = new BnHtmlConverter();
+                        converter = new BnHtmlConverter();
                         break;
                     case ".txt":
-                        e = new BnTextConverter();
+                        converter = new BnTextConverter();
                         break;
                     case ".png":
-                        e = new BnImgConverter();
+                        converter = new BnImgConverter();
                         break;
                     case ".epub":
-                        e = new BnEpubConverter();
+                        converter = new BnEpubConverter();
                         break;
                 }
             } else {
-                var parameters = o.action;
-                string text2 = parameters;
+                string action = o.action;
 
-                if ((text2 == null)) {
-                    return e;
+                if (action == null) {
+                    return converter;
                 }
                 
                 //拆分
-                if (((String) text2 == "3-01")) {
-                    e = new SplitConvert();
+                if (action == "3-01") {
+                    converter = new SplitConvert();
                 }
                 //解密
-                else if (((String) text2 == "3-02")) {
-                     e = new DecryptConvert();
+                else if (action == "3-02") {
+                     converter = new DecryptConvert();
                      o.FilePwd = o.PageRange;
                 }
                 //压缩
-                else if (((String) text2 == "3-03")) {
-                    e = new ComopressConvert() ;
+                else if (action == "3-03") {
+                    converter = new ComopressConvert() ;
                 }
                 //图片提取
-                else if (((String) text2 == "3-05")) {
-                     e = new ExtractImagesConvert();
+                else if (action == "3-05") {
+                     converter = new ExtractImagesConvert();
                 }
             }
 
-            var fromResult = e;
-            return fromResult;
+            return converter;
 
         }
     }
