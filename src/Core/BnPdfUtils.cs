@@ -24,18 +24,18 @@ namespace SolmeRen.Core
                 OnProcessUpdatedEvent(20);
                 if (o.InputFiles == null || o.InputFiles.Count == 0) return;
                 var document = new Document();
-                double p = 20;
-                double v = (((100 - p) - 10)/(o.InputFiles.Count*1.0));
+                double progress = 20;
+                double step = (((100 - progress) - 10)/(o.InputFiles.Count*1.0));
                 foreach (MergeFile f in o.InputFiles)
                 {
                     try
                     {
-                        var tmp = new Document(f.Input, f.Pwd);
-                        sources.Add(tmp);
-                        List<int> ls = SolmeRen.Core.Tools.SolmeRen.GetSelectedPageNumbers(
+                        var source = new Document(f.Input, f.Pwd);
+                        sources.Add(source);
+                        List<int> pageNumbers = SolmeRen.Core.Tools.SolmeRen.GetSelectedPageNumbers(
                             f.PageRange,
-                            tmp.Pages.Count);
-                        ls.ForEach(x => document.Pages.Add(tmp.Pages[x]));
+                            source.Pages.Count);
+                        pageNumbers.ForEach(x => document.Pages.Add(source.Pages[x]));
                     }
                     catch (Exception ex)
                     {
@@ -46,8 +46,8 @@ namespace SolmeRen.Core
                     }
                     finally
                     {
-                        p += v;
-                        OnProcessUpdatedEvent((int) p);
+                        progress += step;
+                        OnProcessUpdatedEvent((int) progress);
                     }
                 }
 
@@ -87,7 +87,7 @@ namespace SolmeRen.Core
                     var tmpPage = document.Pages.Add();
                     var fs = new FileStream(files[i], FileMode.Open, FileAccess.Read);
                     var buffer = new byte[fs.Length];
-                    fs.Read(buffer, 0, int.Parse(fs.Length.ToString()));
+                    fs.Read(buffer, 0, buffer.Length);
                     ms = new MemoryStream(buffer);
                     fs.Position = 0;
                     var img = new System.Drawing.Bitmap(fs);
@@ -101,9 +101,9 @@ namespace SolmeRen.Core
                     tmpPage.SetPageSize(img.Width, img.Height);
                     tmpPage.CropBox = new Rectangle(0, 0, img.Width, img.Height);
                     img.Dispose();
-                    var imgOLE = new Aspose.Pdf.Image();
-                    tmpPage.Paragraphs.Add(imgOLE);
-                    imgOLE.ImageStream = ms;
+                    var image = new Aspose.Pdf.Image();
+                    tmpPage.Paragraphs.Add(image);
+                    image.ImageStream = ms;
                     tmpPage.FreeMemory();
                     count++;
                 }

@@ -8,16 +8,16 @@ namespace SolmeRen.Core.Tools
     {
         public override void Convert(Entity.ConvertOption o)
         {
-            Document tmp = null;
+            Document source = null;
             Document document = null;
             try
             {
                 OnProcessUpdatedEvent(20);
                 string inputFile = o.InputFile;
                 string destPath = o.OutPath;
-                tmp = new Document(inputFile, string.IsNullOrEmpty(o.FilePwd) ? "" : o.FilePwd);
+                source = new Document(inputFile, string.IsNullOrEmpty(o.FilePwd) ? "" : o.FilePwd);
                 document = new Document();
-                var pages = tmp.Pages.Count;
+                var pages = source.Pages.Count;
                 List<int> selectedPageNumbers = GetSelectedPageNumbers(o.PageRange, pages);
 
                 if (selectedPageNumbers != null && selectedPageNumbers.Count >= 1)
@@ -25,13 +25,13 @@ namespace SolmeRen.Core.Tools
                     var step = GetStepPercentage(selectedPageNumbers.Count, 0.9);
                     foreach (var num in selectedPageNumbers)
                     {
-                        document.Pages.Add((tmp.Pages[num]));
+                        document.Pages.Add(source.Pages[num]);
                         AddStep(step);
                     }
                 }
                 else
                 {
-                    document = tmp;
+                    document = source;
                 }
 
 				document.OptimizeResources(new Document.OptimizationOptions()
@@ -62,9 +62,9 @@ namespace SolmeRen.Core.Tools
                 {
                     document.Dispose();
                 }
-                if (tmp != null && tmp != document)
+                if (source != null && source != document)
                 {
-                    tmp.Dispose();
+                    source.Dispose();
                 }
             }
         }

@@ -21,8 +21,8 @@ namespace SolmeRen.Core.Tools
                     Directory.CreateDirectory(destPath);
                 var pages = document.Pages.Count;
                 var selectedPageNumbers = GetSelectedPageNumbers(o.PageRange, pages);
-                var init = (double) 20;
-                var step = (100 - init - 10)/(selectedPageNumbers.Count*1.0);
+                double progress = 20;
+                var step = (100 - progress - 10)/(selectedPageNumbers.Count*1.0);
                 foreach (var num in selectedPageNumbers)
                 {
                     if (document.Pages[num].Resources.Images == null ||
@@ -35,39 +35,39 @@ namespace SolmeRen.Core.Tools
                     {
                         try
                         {
-                            var imageStream = images[J];
-                            var nImgFile = new MemoryStream();
-                            imageStream.Save(nImgFile, ImageFormat.Jpeg);
-                            nImgFile.Position = 0;
-                            var pbi = Image.FromStream(nImgFile);
+                            var image = images[J];
+                            var imageStream = new MemoryStream();
+                            image.Save(imageStream, ImageFormat.Jpeg);
+                            imageStream.Position = 0;
+                            var picture = Image.FromStream(imageStream);
 
                             var s = Path.Combine(destPath, string.Format("{0}_{1}", num, J));
                             switch (o.ImageType)
                             {
                                 case "png":
-                                    pbi.Save(s + ".png", ImageFormat.Png);
+                                    picture.Save(s + ".png", ImageFormat.Png);
                                     break;
                                 case "gif":
-                                    pbi.Save(s + ".gif", ImageFormat.Gif);
+                                    picture.Save(s + ".gif", ImageFormat.Gif);
                                     break;
                                 case "wmf":
-                                    pbi.Save(s + ".wmf", ImageFormat.Wmf);
+                                    picture.Save(s + ".wmf", ImageFormat.Wmf);
                                     break;
                                 case "emf":
-                                    pbi.Save(s + ".emf", ImageFormat.Emf);
+                                    picture.Save(s + ".emf", ImageFormat.Emf);
                                     break;
                                 case "bmp":
-                                    pbi.Save(s + ".bmp", ImageFormat.Bmp);
+                                    picture.Save(s + ".bmp", ImageFormat.Bmp);
                                     break;
                                 case "tif":
-                                    pbi.Save(s + ".tif", ImageFormat.Tiff);
+                                    picture.Save(s + ".tif", ImageFormat.Tiff);
                                     break;
                                 default:
-                                    pbi.Save(s + ".jpg", ImageFormat.Jpeg);
+                                    picture.Save(s + ".jpg", ImageFormat.Jpeg);
                                     break;
                             }
-                            pbi.Dispose();
-                            nImgFile.Dispose();
+                            picture.Dispose();
+                            imageStream.Dispose();
                         }
                         catch (Exception e)
                         {
@@ -75,8 +75,8 @@ namespace SolmeRen.Core.Tools
                         }
                         finally
                         {
-                            init += stepImage;
-                            OnProcessUpdatedEvent((int) init);
+                            progress += stepImage;
+                            OnProcessUpdatedEvent((int) progress);
                         }
                     }
                 }

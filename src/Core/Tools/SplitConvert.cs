@@ -15,14 +15,14 @@ namespace SolmeRen.Core.Tools
                 document = new Document();
                 tmp = new Document(o.InputFile, o.FilePwd);
                 var selectedPageNumbers = GetSelectedPageNumbers(o.PageRange, tmp.Pages.Count);
-                var init = (double) 20;
-                var step = (100 - init - 10)/(selectedPageNumbers.Count*1.0);
+                double progress = 20;
+                var step = (100 - progress - 10)/(selectedPageNumbers.Count*1.0);
 
                 selectedPageNumbers.ForEach(x =>
                 {
                     document.Pages.Add(tmp.Pages[x]);
-                    init += step;
-                    OnProcessUpdatedEvent((int) init);
+                    progress += step;
+                    OnProcessUpdatedEvent((int) progress);
                 });
 
                 if (document.Pages.Count > 0)
