@@ -10,11 +10,11 @@ namespace SolmeRen.ViewModel
         public string Name { get; private set; }
         public object Image { get; private set; }
         public ReadOnlyCollection<SubFunc> SubFuncs { get; private set; }
-        public ConvertFunc(string name, object image, IList<SubFunc> employees)
+        public ConvertFunc(string name, object image, IList<SubFunc> subFuncs)
         {
             this.Name = name;
             this.Image = image;
-            SubFuncs = new ReadOnlyCollection<SubFunc>(employees);
+            SubFuncs = new ReadOnlyCollection<SubFunc>(subFuncs);
         }
 
         public override string ToString()
