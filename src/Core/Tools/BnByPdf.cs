@@ -18,10 +18,10 @@ namespace SolmeRen.Core.Tools
             tempOption.PageRange = option.PageRange;
             tempOption.WaterText = option.WaterText;
             tempOption.WaterType = option.WaterType;
-            using (var go = new BnPdfConverter())
+            using (var pdfConverter = new BnPdfConverter())
             {
                 //这里采用以pdf中间文件,重复加载两次的方式更符合所见即所得的方式
-                go.Convert(tempOption);
+                pdfConverter.Convert(tempOption);
                 option.InputFile = tempOutPath;
             }
             _pdfFile = new AsposeFile(tempOption.OutPath, option.FilePwd).PdfFile;

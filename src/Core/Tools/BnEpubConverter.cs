@@ -12,16 +12,16 @@ namespace SolmeRen.Core.Tools
         {
             string wordPath =Path.Combine( TempFolder, string.Format("{0}.docx", System.Guid.NewGuid()));            
 
-            Entity.ConvertOption ewOption = new Entity.ConvertOption
+            Entity.ConvertOption epubOption = new Entity.ConvertOption
             {
                  InputFile= wordPath
                
             };
-            ewOption.OutPath = option.OutPath;
+            epubOption.OutPath = option.OutPath;
             option.OutPath = wordPath;
             base.ConvertFromPdf(pdfFile, option);
             Aspose.Words.Document wordFile = new Aspose.Words.Document(wordPath);
-            ConvertFromWord(wordFile, ewOption);
+            ConvertFromWord(wordFile, epubOption);
         }
     }
 }

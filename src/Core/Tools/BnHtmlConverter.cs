@@ -11,10 +11,10 @@ namespace SolmeRen.Core.Tools
         {
             base.ConvertFromPdf(pdfFile, option);
 
-            List<int> pno = SolmeRen.GetUnSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
-            if (pno.Count > 0)
+            List<int> unselectedPages = SolmeRen.GetUnSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
+            if (unselectedPages.Count > 0)
             {
-                pdfFile.Pages.Delete(pno.ToArray());
+                pdfFile.Pages.Delete(unselectedPages.ToArray());
             }
 
             string fileOutPath, folderOutPath;

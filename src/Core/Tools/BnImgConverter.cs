@@ -14,25 +14,24 @@ namespace SolmeRen.Core.Tools
 
             var dumpPage = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
             var resolution = new Resolution(300);
-            PngDevice pngDevice;
-            pngDevice = new PngDevice(resolution);
+            var pngDevice = new PngDevice(resolution);
 
             if (dumpPage.Count == 0)
                 return;
 
             var selectPageNumbers = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
-            var outPath = Path.GetExtension(option.OutPath);
+            var extension = Path.GetExtension(option.OutPath);
             var stepForPage = GetStepPercentage(selectPageNumbers.Count, 0.9);
 
-            for (var pageCount = 0; pageCount < selectPageNumbers.Count; pageCount++)
+            for (var index = 0; index < selectPageNumbers.Count; index++)
             {
-                var selectPageNumber = selectPageNumbers[pageCount];
+                var selectPageNumber = selectPageNumbers[index];
 
                 var savePath = "";
-                if (pageCount == 0)
+                if (index == 0)
                     savePath = option.OutPath;
                 else
-                    savePath = string.Format("{0}_{1}{2}", Path.ChangeExtension(option.OutPath, null), pageCount, outPath);
+                    savePath = string.Format("{0}_{1}{2}", Path.ChangeExtension(option.OutPath, null), index, extension);
 
                 pngDevice.Process(pdfFile.Pages[selectPageNumber], savePath);
                 AddStep(stepForPage);

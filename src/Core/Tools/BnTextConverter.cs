@@ -20,22 +20,22 @@ namespace SolmeRen.Core.Tools
         protected override void ConvertFromPdf(Aspose.Pdf.Document pdfFile, ConvertOption option)
         {
             base.ConvertFromPdf(pdfFile, option);
-            var pageRange = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
+            var pageNumbers = SolmeRen.GetSelectedPageNumbers(option.PageRange, pdfFile.Pages.Count);
 
-            WriteTXT(pdfFile, option.OutPath, pageRange);
+            WriteTXT(pdfFile, option.OutPath, pageNumbers);
         }
 
-        private void WriteTXT(Aspose.Pdf.Document pdfFile, string outPath, List<int> pageRange)
+        private void WriteTXT(Aspose.Pdf.Document pdfFile, string outPath, List<int> pageNumbers)
         {
 
             TextWriter textWriter = new StreamWriter(outPath);
 
-            for (int i = 0; i < pageRange.Count; i++)
+            for (int i = 0; i < pageNumbers.Count; i++)
             {
                 try
                 {
                     Aspose.Pdf.Text.TextAbsorber textAbsorber = new Aspose.Pdf.Text.TextAbsorber();
-                    pdfFile.Pages[pageRange[i]].Accept(textAbsorber);
+                    pdfFile.Pages[pageNumbers[i]].Accept(textAbsorber);
                     textWriter.WriteLine(textAbsorber.Text);
                 }
                 catch
