@@ -133,16 +133,16 @@ namespace SolmeRen.Core.BCL.Word
         byte[] TransactRaw(byte[] sendRaw)
         {
             int receiveCount;
-            Byte[] data3, data5;
-            data3 = BitConverter.GetBytes(sendRaw.Length);
-            sandboxPipe.Write(data3, 0, data3.Length);
+            Byte[] lengthBytes, reply;
+            lengthBytes = BitConverter.GetBytes(sendRaw.Length);
+            sandboxPipe.Write(lengthBytes, 0, lengthBytes.Length);
             sandboxPipe.Write(sendRaw, 0, sendRaw.Length);
-            Read(data3);
-            receiveCount = BitConverter.ToInt32(data3, 0);
-            data5 = new byte[receiveCount];
-            Read(data5);
+            Read(lengthBytes);
+            receiveCount = BitConverter.ToInt32(lengthBytes, 0);
+            reply = new byte[receiveCount];
+            Read(reply);
             sendBuff.Clear();
-            return data5;
+            return reply;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -182,15 +182,15 @@ namespace SolmeRen.Core.BCL.Word
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void GetProperty(int ifaceId, Int32 proeprtyId)
+        public void GetProperty(int ifaceId, Int32 propertyId)
         {
-            SendCallHeader(4207809009u, ifaceId, proeprtyId);
+            SendCallHeader(4207809009u, ifaceId, propertyId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetProperty(int ifaceId, Int32 proeprtyId)
+        public void SetProperty(int ifaceId, Int32 propertyId)
         {
-            SendCallHeader(4207804656u, ifaceId, proeprtyId);
+            SendCallHeader(4207804656u, ifaceId, propertyId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
