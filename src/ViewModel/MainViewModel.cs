@@ -19,7 +19,7 @@ namespace SolmeRen.ViewModel
 {
     public class MainViewModel 
     {
-        private readonly Register _r;
+        private readonly Register _register;
         private UserInfoModel _user;
         private RegisterViewModel _registrationViewModel;
         private BnMessageViewModel _bnMessageViewModel;
@@ -28,7 +28,7 @@ namespace SolmeRen.ViewModel
         public MainViewModel()
         {
             Init();
-            this._r = new Register();
+            this._register = new Register();
             this.GetUser();
             _bnMessageViewModel= null;
             _registrationViewModel = null;
@@ -44,18 +44,17 @@ namespace SolmeRen.ViewModel
             try
             {
                 var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                WebUtils _w = new WebUtils();
-               var v= _w.DoPost<IEnumerable<BnAppVersion>>("checkVersion", new Dictionary<string, string>());
-              var  r=   v.OrderByDescending(x => x.created).FirstOrDefault();
+                WebUtils web = new WebUtils();
+               var versions= web.DoPost<IEnumerable<BnAppVersion>>("checkVersion", new Dictionary<string, string>());
+              var  latest=   versions.OrderByDescending(x => x.created).FirstOrDefault();
 
-                BnLogger.LogLevel = r.LogLevel;
-               if(new Version(version).CompareTo(new Version(r.LatestVersion))>=0)
+                BnLogger.LogLevel = latest.LogLevel;
+               if(new Version(version).CompareTo(new Version(latest.LatestVersion))>=0)
                 {
                     return;//latest
                 }
-               var required= string.Compare(version, r.RequiredVersion) > 0;
 
-                if (new Version(version).CompareTo(new Version(r.IgnorVersion)) <= 0)
+                if (new Version(version).CompareTo(new Version(latest.IgnorVersion)) <= 0)
                     return;
 
                 var cmdOk = new UICommand()
@@ -77,15 +76,15 @@ namespace SolmeRen.ViewModel
 
                 if (this._bnMessageViewModel ==null) this._bnMessageViewModel = new BnMessageViewModel();
 
-                _bnMessageViewModel.msg = String.Format("There is a new version alivable[{0}], click ok to upgrade to latest version", r.LatestVersion);
-                var result = this.DialogService3.ShowDialog(
+                _bnMessageViewModel.msg = String.Format("There is a new version alivable[{0}], click ok to upgrade to latest version", latest.LatestVersion);
+                var result = this.MessageDialogService.ShowDialog(
                                 dialogCommands: new List<UICommand>() { cmdOk, cmdCancel },
                                 title: "Information",
                                 viewModel: this._bnMessageViewModel);
 
 
                     if (result != cmdCancel)
-                        GetNewVersion(r.DownLoadUrl);
+                        GetNewVersion(latest.DownLoadUrl);
 
             }
             catch (Exception)
@@ -95,17 +94,17 @@ namespace SolmeRen.ViewModel
 
             
         }
-        private void GetNewVersion(string versionNo)
+        private void GetNewVersion(string downloadUrl)
         {
             System.Diagnostics.Process.Start("http://www.converter-site.example/pdf-converter.html");
             Application.Current.Shutdown(-1);
         }
         protected IDialogService DialogService { get { return this.GetService<IDialogService>(); } }
-        protected IDialogService DialogService2 { get { return this.GetService<IDialogService>("c"); } }
-        protected IDialogService DialogService3 { get { return this.GetService<IDialogService>("m"); } }
+        protected IDialogService ConfirmDialogService { get { return this.GetService<IDialogService>("c"); } }
+        protected IDialogService MessageDialogService { get { return this.GetService<IDialogService>("m"); } }
         private void GetUser()
         {
-            this._user = this._r.GetUserInfo();
+            this._user = this._register.GetUserInfo();
             BnLogger.UserInfo = this._user;
             this.RaisePropertyChanged(x => this.IsVip);
             this.SetLeftDays();
@@ -185,31 +184,31 @@ namespace SolmeRen.ViewModel
 
 
             var result = new List<ConvertFunc>();
-            var s1s = new List<SubFunc>();
-            s1s.Add(new SubFunc { Key = "1-01", Image="\ue793", TargetExt = ".docx", Name = "PDF To Word", Info = "" });
-            s1s.Add(new SubFunc { Key = "1-02", Image = "\ue6dc", TargetExt = ".xlsx", Name = "PDF To Excel", Info = "" });
-            s1s.Add(new SubFunc { Key = "1-03", Image = "\ue6a7", TargetExt = ".pptx", Name = "PDF To PPT", Info = "" });
-            s1s.Add(new SubFunc { Key = "1-04",Image = "\ue794",TargetExt = ".html", Name = "PDF To HTML", Info = "" });
-            s1s.Add(new SubFunc { Key = "1-05", Image = "\ue63a", TargetExt = ".txt", Name = "PDF To TXT", Info = "" });
-                s1s.Add(new SubFunc { Key = "1-06", Image = "\ue70d", TargetExt = ".png", Name = "PDF To IMAGE", Info = "" });
-            s1s.Add(new SubFunc { Key = "1-07", Image = "\ue6a7", TargetExt = ".epub", Name = "PDF To EPub", Info = "" });
+            var pdfToOthers = new List<SubFunc>();
+            pdfToOthers.Add(new SubFunc { Key = "1-01", Image="\ue793", TargetExt = ".docx", Name = "PDF To Word", Info = "" });
+            pdfToOthers.Add(new SubFunc { Key = "1-02", Image = "\ue6dc", TargetExt = ".xlsx", Name = "PDF To Excel", Info = "" });
+            pdfToOthers.Add(new SubFunc { Key = "1-03", Image = "\ue6a7", TargetExt = ".pptx", Name = "PDF To PPT", Info = "" });
+            pdfToOthers.Add(new SubFunc { Key = "1-04",Image = "\ue794",TargetExt = ".html", Name = "PDF To HTML", Info = "" });
+            pdfToOthers.Add(new SubFunc { Key = "1-05", Image = "\ue63a", TargetExt = ".txt", Name = "PDF To TXT", Info = "" });
+                pdfToOthers.Add(new SubFunc { Key = "1-06", Image = "\ue70d", TargetExt = ".png", Name = "PDF To IMAGE", Info = "" });
+            pdfToOthers.Add(new SubFunc { Key = "1-07", Image = "\ue6a7", TargetExt = ".epub", Name = "PDF To EPub", Info = "" });
 
-            var s2s = new List<SubFunc>();
-            s2s.Add(new SubFunc { Key = "2-01", Image = "\ue939", TargetExt = ".pdf", Name = "Word To PDF", Info = "supported file type:docx" });
-            s2s.Add(new SubFunc { Key = "2-02",  Image = "\ue937", TargetExt = ".pdf", Name = "Excel To PDF", Info = "supported file type:xlsx" });
-            s2s.Add(new SubFunc { Key = "2-03",  Image = "\ue938", TargetExt = ".pdf", Name = "PPT To PDF", Info = "supported file type:pptx" });
-            s2s.Add(new SubFunc { Key = "2-04",  Image = "\ue93a", TargetExt = ".pdf", Name = "IMAGE To PDF", Info = "supported file types:png,jpg,jpeg,gif,bmp,tif,tiff" });
-            s2s.Add(new SubFunc { Key = "2-05",  Image = "\ue93e", TargetExt = ".pdf", Name = "DWG To PDF", Info = "supported file type:DWG" });
-            var s3s = new List<SubFunc>();
-            s3s.Add(new SubFunc { Key = "3-01",  Image = "\ue936", TargetExt = "_Split.pdf", Name = "PDF Split", Info = "" });
-            s3s.Add(new SubFunc { Key = "3-02",  Image = "\ue935", TargetExt = "_Decryped.pdf", Name = "PDF Remove Password", Info = "" });
-            s3s.Add(new SubFunc { Key = "3-03", Image = "\ue934", TargetExt = "_Compressed.pdf", Name = "PDF Compress", Info = "" });
-            s3s.Add(new SubFunc { Key = "3-04", Image = "\ue933", TargetExt = "_Combined.pdf", Name = "PDF Combine", Info = "" });
-            s3s.Add(new SubFunc { Key = "3-05",  Image = "\ue932", TargetExt = "", Name = "PDF Extract Images", Info = "" });
+            var othersToPdf = new List<SubFunc>();
+            othersToPdf.Add(new SubFunc { Key = "2-01", Image = "\ue939", TargetExt = ".pdf", Name = "Word To PDF", Info = "supported file type:docx" });
+            othersToPdf.Add(new SubFunc { Key = "2-02",  Image = "\ue937", TargetExt = ".pdf", Name = "Excel To PDF", Info = "supported file type:xlsx" });
+            othersToPdf.Add(new SubFunc { Key = "2-03",  Image = "\ue938", TargetExt = ".pdf", Name = "PPT To PDF", Info = "supported file type:pptx" });
+            othersToPdf.Add(new SubFunc { Key = "2-04",  Image = "\ue93a", TargetExt = ".pdf", Name = "IMAGE To PDF", Info = "supported file types:png,jpg,jpeg,gif,bmp,tif,tiff" });
+            othersToPdf.Add(new SubFunc { Key = "2-05",  Image = "\ue93e", TargetExt = ".pdf", Name = "DWG To PDF", Info = "supported file type:DWG" });
+            var pdfTools = new List<SubFunc>();
+            pdfTools.Add(new SubFunc { Key = "3-01",  Image = "\ue936", TargetExt = "_Split.pdf", Name = "PDF Split", Info = "" });
+            pdfTools.Add(new SubFunc { Key = "3-02",  Image = "\ue935", TargetExt = "_Decryped.pdf", Name = "PDF Remove Password", Info = "" });
+            pdfTools.Add(new SubFunc { Key = "3-03", Image = "\ue934", TargetExt = "_Compressed.pdf", Name = "PDF Compress", Info = "" });
+            pdfTools.Add(new SubFunc { Key = "3-04", Image = "\ue933", TargetExt = "_Combined.pdf", Name = "PDF Combine", Info = "" });
+            pdfTools.Add(new SubFunc { Key = "3-05",  Image = "\ue932", TargetExt = "", Name = "PDF Extract Images", Info = "" });
             
-            result.Add(new ConvertFunc("Convert PDF To Other Files", null, s1s));
-            result.Add(new ConvertFunc("Convert Files To PDF", null, s2s));
-            result.Add(new ConvertFunc("PDF Tools", null, s3s));
+            result.Add(new ConvertFunc("Convert PDF To Other Files", null, pdfToOthers));
+            result.Add(new ConvertFunc("Convert Files To PDF", null, othersToPdf));
+            result.Add(new ConvertFunc("PDF Tools", null, pdfTools));
             AllConvertFuns = new ReadOnlyCollection<ConvertFunc>(result);
             AllConvertFuns.SelectMany(x => x.SubFuncs).ForEach(x =>
             {             
@@ -327,8 +326,8 @@ namespace SolmeRen.ViewModel
 
             
 
-            var runtimeOFDS = OpenFileDialogService as OpenFileDialogService;
-            if (runtimeOFDS != null) runtimeOFDS.Multiselect = true;
+            var openFileDialogService = OpenFileDialogService as OpenFileDialogService;
+            if (openFileDialogService != null) openFileDialogService.Multiselect = true;
             result = OpenFileDialogService.ShowDialog();                         
             if (!result) return;             
             AddFiles(OpenFileDialogService.Files.Select(x => x.GetFullName()).ToList());
@@ -341,9 +340,9 @@ namespace SolmeRen.ViewModel
             if (FolderBrowserDialogService.ShowDialog() == false) return;
             var dirname = FolderBrowserDialogService.ResultPath;
             DirectoryInfo dir = new DirectoryInfo(dirname);
-            FileInfo[] fs = dir.GetFiles();
+            FileInfo[] files = dir.GetFiles();
 
-            AddFiles(fs.Select(x => x.FullName).ToList());
+            AddFiles(files.Select(x => x.FullName).ToList());
 
         }
 
@@ -351,26 +350,26 @@ namespace SolmeRen.ViewModel
         {
             if (SelectedFunction == null) return;
             if (!OpenConfirmDialog()) return;
-            var c = InputList.FirstOrDefault((x) => x.Key.Equals(SelectedFunction.Key));
-            if (c == null) return;
+            var currentFun = InputList.FirstOrDefault((x) => x.Key.Equals(SelectedFunction.Key));
+            if (currentFun == null) return;
             var toDeleteList = new List<int>();
-            for (int i = 0; i < c.InputFiles.Count; i++)
+            for (int i = 0; i < currentFun.InputFiles.Count; i++)
             {
                 toDeleteList.Add(i);
             }
-            DevExpress.Xpf.Core.DragDrop.Native.ListExtensions.RemoveMultiple(c.InputFiles, toDeleteList.ToArray());
+            DevExpress.Xpf.Core.DragDrop.Native.ListExtensions.RemoveMultiple(currentFun.InputFiles, toDeleteList.ToArray());
             RaiseRelatedPropertyChanged();
         }
 
         public void RemoveFile(string fname)
         {
 
-            var c = InputList.FirstOrDefault((x) => x.Key.Equals(SelectedFunction.Key));
+            var currentFun = InputList.FirstOrDefault((x) => x.Key.Equals(SelectedFunction.Key));
 
-            if (c == null)
+            if (currentFun == null)
                 return;
 
-            var list = c.InputFiles;
+            var list = currentFun.InputFiles;
             
             var f = list.FirstOrDefault(i => i.FileName == fname);
             if (f == null)
@@ -450,7 +449,7 @@ namespace SolmeRen.ViewModel
         {
             get
             {
-                var b = true;                
+                var noFiles = true;                
 
                 if (SelectedFunction == null)
                 {                    
@@ -461,11 +460,11 @@ namespace SolmeRen.ViewModel
                     var currentFun = InputList.FirstOrDefault((x) => x.Key.Equals(SelectedFunction.Key));
                     if (currentFun != null)
                     {
-                        b =  currentFun.InputFiles.Count == 0;
+                        noFiles =  currentFun.InputFiles.Count == 0;
                     }
                   
                 }
-                return b;
+                return noFiles;
             }
         }
         [DependsOnProperties("SelectedFunction", "InputList")]
@@ -511,7 +510,7 @@ namespace SolmeRen.ViewModel
                       x => true);;
 
 
-            var result = this.DialogService3.ShowDialog(
+            var result = this.MessageDialogService.ShowDialog(
                              dialogCommands: new List<UICommand>() {cmdOk },
                              title: title,
                              viewModel: this._bnMessageViewModel);
@@ -529,7 +528,7 @@ namespace SolmeRen.ViewModel
             cmdCancel.IsCancel = true;
             cmdCancel.IsDefault = false;     
             cmdCancel.Id = MessageBoxResult.Cancel;
-            var result = this.DialogService2.ShowDialog(
+            var result = this.ConfirmDialogService.ShowDialog(
                              dialogCommands: new List<UICommand>() { cmdOk, cmdCancel },
                              title: "Confirm",
                              viewModel: this._registrationViewModel);
@@ -581,7 +580,7 @@ namespace SolmeRen.ViewModel
                 else
                 {
 
-                    var success = this._r.SetLicense(_registrationViewModel.LicensedTo, _registrationViewModel.SerialNumber);
+                    var success = this._register.SetLicense(_registrationViewModel.LicensedTo, _registrationViewModel.SerialNumber);
                     if (success)
                     {
                         this.ShowMessageDialog("Register successfully!", "Registration");
@@ -622,35 +621,35 @@ namespace SolmeRen.ViewModel
                 return;
 
             var currentFun = SelectedFunction.Key;
-            var ipf = InputList.FirstOrDefault(x => x.Key.Equals(currentFun));
-            if (ipf == null || ipf.InputFiles == null || ipf.InputFiles.Count == 0)
+            var currentInput = InputList.FirstOrDefault(x => x.Key.Equals(currentFun));
+            if (currentInput == null || currentInput.InputFiles == null || currentInput.InputFiles.Count == 0)
                 return;
 
             //files still being converted
-            if (ipf.InputFiles.Any(x => x.Status < 100 && x.Status > 0))
+            if (currentInput.InputFiles.Any(x => x.Status < 100 && x.Status > 0))
                 return;
 
-            ipf.InputFiles.ForEach(x => x.ConvertError = string.Empty);
-            if (ipf.InputFiles.Count == 0)
+            currentInput.InputFiles.ForEach(x => x.ConvertError = string.Empty);
+            if (currentInput.InputFiles.Count == 0)
                 return;
 
             this.IsProcessing = true;
 
-            string e = SelectedFunction.TargetExt;
+            string targetExt = SelectedFunction.TargetExt;
 
-            bool b = !currentFun.Equals("3-04") && !currentFun.Equals("2-04");
+            bool perFile = !currentFun.Equals("3-04") && !currentFun.Equals("2-04");
 
-            if (!b)
+            if (!perFile)
             {
                 //all input files go into one output file
                 SolmeRen.Core.Entity.MergeOptions options = new MergeOptions();
-                var fileName = String.Join("_", ipf.InputFiles.Select(x => Path.GetFileNameWithoutExtension(x.FileName)).ToList());
-                string dirName = Path.GetDirectoryName(ipf.InputFiles.First().FileName);
+                var fileName = String.Join("_", currentInput.InputFiles.Select(x => Path.GetFileNameWithoutExtension(x.FileName)).ToList());
+                string dirName = Path.GetDirectoryName(currentInput.InputFiles.First().FileName);
                 string fname = fileName;
                 if (fname.Length > 50)
                     fname = fname.Substring(0, 50);
 
-                string targetFname = string.Format("{0}{1}", fname, e);
+                string targetFname = string.Format("{0}{1}", fname, targetExt);
 
                 if (SelectedOutputType != 0 && !string.IsNullOrWhiteSpace(CustomOutputFolder))
                 {
@@ -660,15 +659,15 @@ namespace SolmeRen.ViewModel
                 }
 
                 if (dirName != null)
-                    ipf.InputFiles.ForEach(x => x.OutPut = Path.Combine(dirName, targetFname));
+                    currentInput.InputFiles.ForEach(x => x.OutPut = Path.Combine(dirName, targetFname));
 
-                options.InputFiles = ipf.InputFiles.Select(x => new MergeFile { Input = x.FileName }).ToList();
-                options.OutPath = ipf.InputFiles.First().OutPut;
-                Task.Factory.StartNew(() => this.DoConvert(ipf.InputFiles, options, currentFun));
+                options.InputFiles = currentInput.InputFiles.Select(x => new MergeFile { Input = x.FileName }).ToList();
+                options.OutPath = currentInput.InputFiles.First().OutPut;
+                Task.Factory.StartNew(() => this.DoConvert(currentInput.InputFiles, options, currentFun));
             }
             else
             {
-                foreach (var f in ipf.InputFiles)
+                foreach (var f in currentInput.InputFiles)
                 {
                     InputModel f1 = f;
                     System.Threading.Interlocked.Increment(ref processingCount);
@@ -676,10 +675,10 @@ namespace SolmeRen.ViewModel
 
                     string dirName = Path.GetDirectoryName(f1.FileName);
                     string fname = Path.GetFileNameWithoutExtension(f1.FileName);
-                    string targetFname = string.Format("{0}{1}", fname, e);
+                    string targetFname = string.Format("{0}{1}", fname, targetExt);
                     //html and image output go into a folder of their own
                     if (currentFun.Equals("1-04") || currentFun.Equals("1-06"))
-                        targetFname = string.Format("{0}\\{0}{1}", fname, e);
+                        targetFname = string.Format("{0}\\{0}{1}", fname, targetExt);
 
                     if (SelectedOutputType != 0 && !string.IsNullOrWhiteSpace(CustomOutputFolder))
                     {
@@ -705,7 +704,7 @@ namespace SolmeRen.ViewModel
 
         private void DoConvert(InputModel inputFile,ConvertOption o)
         {
-            using (var c = BnConvertFactory.Get(o))
+            using (var converter = BnConvertFactory.Get(o))
             {
 
                 ProcessUpdater.ProcessUpdatedHandler handler = null;
@@ -723,19 +722,19 @@ namespace SolmeRen.ViewModel
                 };
 
 
-                c.ProcessUpdatedEvent += handler;
+                converter.ProcessUpdatedEvent += handler;
 
                 inputFile.Status = 10;
-                c.Convert(o);
+                converter.Convert(o);
             }
 
         }
 
-        private void DoConvert(ObservableCollection<InputModel> inputFiles, SolmeRen.Core.Entity.MergeOptions o,string cf)
+        private void DoConvert(ObservableCollection<InputModel> inputFiles, SolmeRen.Core.Entity.MergeOptions o,string action)
         {
             IsProcessing = true;
-            BnPdfUtils u = new BnPdfUtils();
-            u.ProcessUpdatedEvent += new ProcessUpdater.ProcessUpdatedHandler((s) =>
+            BnPdfUtils pdfUtils = new BnPdfUtils();
+            pdfUtils.ProcessUpdatedEvent += new ProcessUpdater.ProcessUpdatedHandler((s) =>
                 {
                     inputFiles.ForEach(x => x.Status = s);
 
@@ -753,18 +752,18 @@ namespace SolmeRen.ViewModel
 
 
 
-                if (cf.Equals("3-04"))
-                    u.Merge(o);
+                if (action.Equals("3-04"))
+                    pdfUtils.Merge(o);
                 else
-                    u.ImageToPdf(o);
+                    pdfUtils.ImageToPdf(o);
 
             
         }
         public void DropFile(object sender, System.Windows.DragEventArgs e)
         {
              var files = ((string[])e.Data.GetData(System.Windows.DataFormats.FileDrop) ?? new string[0]).ToList();
-             var valideFiles = files.Where(x => IsValidFileNameWithExt(x)).ToList();
-            AddFiles(valideFiles);
+             var validFiles = files.Where(x => IsNewFile(x)).ToList();
+            AddFiles(validFiles);
 
         }
         private void GetInputFileInfo(InputModel input)
@@ -778,10 +777,10 @@ namespace SolmeRen.ViewModel
 
         }
 
-        private bool IsValidFileNameWithExt(string x)
+        private bool IsNewFile(string x)
         {
-            var validfiles = this.CurrentFiles.All(y => y.FileName != x);
-            return validfiles;
+            var isNew = this.CurrentFiles.All(y => y.FileName != x);
+            return isNew;
         }
 
         public static MainViewModel Create()
