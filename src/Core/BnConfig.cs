@@ -74,27 +74,25 @@ namespace SolmeRen.Core
                         break;
                 }
             } else {
-                string action = o.action;
-
-                if (action == null) {
+                if (o.action == null) {
                     return converter;
                 }
                 
                 //拆分
-                if (action == "3-01") {
+                if (o.action == "3-01") {
                     converter = new SplitConvert();
                 }
                 //解密
-                else if (action == "3-02") {
+                else if (o.action == "3-02") {
                      converter = new DecryptConvert();
                      o.FilePwd = o.PageRange;
                 }
                 //压缩
-                else if (action == "3-03") {
+                else if (o.action == "3-03") {
                     converter = new ComopressConvert() ;
                 }
                 //图片提取
-                else if (action == "3-05") {
+                else if (o.action == "3-05") {
                      converter = new ExtractImagesConvert();
                 }
             }
